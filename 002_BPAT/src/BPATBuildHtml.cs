@@ -1,0 +1,108 @@
+using System;
+using System.IO;
+
+/* ************************************************ */
+
+namespace BPAT
+  {
+    /// <summary>
+    /// Builds the html tree under the package's dest folder. Each optional index page is written
+    /// only when its source folder exists.
+    /// </summary>
+    internal class BPATBuildHtml
+      {
+        private BPATBuildHtmlMap _map = null;
+        private String _treePath = null;
+
+        /* ******************************************** */
+
+        public BPATBuildHtml(
+          BPATBuildHtmlMap map)
+          {
+            _Map = map;
+          }
+
+        /* ******************************************** */
+
+        public void ProcessBuild()
+          {
+            // The folder probe must run before the index pages, because each index call is gated
+            // on its result.
+            BPATOptDir optDir = new BPATOptDir(_Map.baseDirs.dest);
+
+            // Determine the output tree
+            _TreePath = System.IO.Path.Combine(_Map.baseDirs.dest, "html");
+
+            // Create the optional Index files
+            checkBuildOptionalIndex(optDir.HasFrameworks, "FRAMEWORKS.html", @"code\frameworks", -1);
+            // A depth of -1 is never decremented by BPATFileListPart, so subfolder links are not
+            // cut off by depth.
+            checkBuildOptionalIndex(optDir.HasBPMPackages, "BPMPACKAGES.html", @"code\BPMpackages", -1);
+            checkBuildOptionalIndex(optDir.HasDocs, "DOCS.html", @"guidance\docs", -1);
+            checkBuildOptionalIndex(optDir.HasSamples, "SAMPLES.html", @"code\samples", -1);
+            checkBuildOptionalIndex(optDir.HasSource, "SOURCE.html", @"code\source", -1);
+            checkBuildOptionalIndex(optDir.HasDemos, "DEMOS.html", @"demos", -1);
+            checkBuildOptionalIndex(optDir.HasMedia, "MEDIA.html", @"guidance\media", -1);
+
+            // Unlike the index pages, the guidance page is always built, whether or not a guidance
+            // folder exists.
+            string path = System.IO.Path.Combine(_TreePath, "GUIDANCE.html");
+            BPATHtml html = new BPATGuidanceHtml(path);
+            html.CreatePage(null, null, _TreePath);
+
+
+            // Code.html
+            // ToC.html
+            // Steps.html
+
+            path = System.IO.Path.Combine(_TreePath, "CODE.html");
+            html = new BPATCodeHtml(path);
+            html.CreatePage(null, null, optDir);
+
+            path = System.IO.Path.Combine(_TreePath, "TOC.html");
+            html = new BPATTocHtml(path);
+            html.CreatePage(null, null, optDir);
+
+            path = System.IO.Path.Combine(_TreePath, "STEPS.html");
+            html = new BPATStepsHtml(path);
+            // The workflow steps are read from a text file inside the html tree, not from the
+            // package root.
+            html.CreatePage(null, null, System.IO.Path.Combine(_TreePath, "Project.workflow.txt"));
+          }
+
+        /* ******************************************** */
+
+        private int checkBuildOptionalIndex(bool checkResult, string tmpl, string idx, int depth)
+          {
+            // Yields 1 when a page was written and 0 when the folder was absent.
+            int createdIdx = 0;
+            if (checkResult)
+              {
+              tmpl = System.IO.Path.Combine(_TreePath, tmpl);
+              BPATHtml html = new BPATFileIdxHtml(tmpl, System.IO.Path.Combine(_Map.baseDirs.dest, idx), depth);
+              html.CreatePage(null, null, _TreePath);
+              createdIdx++;
+              }// if we have the wherewithall
+
+            return createdIdx;
+          }
+
+        /* ******************************************** */
+
+        private BPATBuildHtmlMap _Map
+          {
+            get { return _map; }
+            set { _map = value; }
+          }
+
+        /* ******************************************** */
+
+        private String _TreePath
+          {
+            get { return _treePath; }
+            set { _treePath = value; }
+          }
+
+      }// BPATBuildHtml
+
+  }// BPAT NS

@@ -1,0 +1,156 @@
+using System;
+using System.IO;
+using System.Diagnostics;
+using System.Text;
+using System.Xml;
+using TFsBPATester;
+
+namespace BPAT
+{
+    /// <summary>
+    /// Replacement part for the URI of a Blueprint's public support site
+    /// </summary>
+    internal class BPATSupportPart : BPATHtmlPart
+    {
+        internal BPATSupportPart(string token, string tmplPName)
+            : base(token, tmplPName)
+        {
+
+        }
+
+        /// <summary>
+        /// Builds the part
+        /// </summary>
+        /// <param name="o">path to the index or XML feed file (i.e., Default.htm or weblog.xml)</param>
+        internal override string BuildPart(object o)
+        {
+            // The configured support URI takes precedence, so the feed file is opened only when
+            // the setting is null or empty.
+            string supportString = BPATMain.Object.BPATSupportUri;
+            if (string.IsNullOrEmpty(supportString))
+            {
+                XmlReader feedReader = null;
+                try
+                {
+                    feedReader = new XmlTextReader((string)o);
+                    feedReader.MoveToContent();
+                    // ReadToDescendant searches below the root element, so a root element that is
+                    // itself named "feed" is not matched.
+                    if (feedReader.ReadToDescendant("feed"))
+                    {
+                        supportString = feedReader.GetAttribute("support");
+                        // The "support" attribute is preferred, and "page" is used only when
+                        // "support" is missing or empty.
+                        if (string.IsNullOrEmpty(supportString))
+                            supportString = feedReader.GetAttribute("page");
+                    }
+                }
+                catch (Exception xE)
+                {
+                    // Any failure while opening or reading the file, including a null path or a
+                    // bad cast of o, surfaces as BPATSupportUriException.
+                    throw new BPATSupportUriException(xE);
+                }
+                finally { if (feedReader != null) feedReader.Close(); }
+            }
+            // This is reached with no value when neither the setting nor the feed supplies one,
+            // for example a feed without a "feed" element.
+            if (string.IsNullOrEmpty(supportString))
+            {
+                throw new BPATSupportUriException();
+            }
+            
+            addLineToReplacement(supportString);
+
+            return Replacement;
+        }
+    }
+
+    /// <summary>
+    /// Replacement part for the index ('Readme.htm') subdir links
+    /// </summary>
+    internal class BPATCodePart : BPATHtmlPart
+    {
+        #region construction
+
+        internal BPATCodePart(string token, string template) : base (token, template) { }
+
+        #endregion
+        #region methods
+
+        internal override string BuildPart(object o)
+        {
+            string part = null;
+
+            // o must be a BPATOptDir; anything else throws InvalidCastException. The links appear
+            // in the order these checks run.
+            BPATOptDir oDir = (BPATOptDir)o;
+            if (oDir.HasFrameworks) addLineToReplacement("<p><a href=\"FRAMEWORKS.html\">Frameworks</a></p>");
+            if (oDir.HasBPMPackages) addLineToReplacement("<p><a href=\"BPMpackages.html\">Blueprint Packages</a></p>");
+            if (oDir.HasSamples) addLineToReplacement("<p><a href=\"SAMPLES.html\">Samples</a></p>");
+            if (oDir.HasSource) addLineToReplacement("<p><a href=\"SOURCE.html\">Source</a></p>");
+
+            part = _Replacement.ToString();
+
+            return part;
+        }
+
+        #endregion
+    }
+
+    /// <summary>
+    /// Replacement part for the index ('Readme.htm') table of contents
+    /// </summary>
+    internal class BPATTOCPart : BPATHtmlPart
+    {
+        #region construction
+
+        internal BPATTOCPart(string token, string template) : base(token, template) { }
+
+        #endregion
+        #region methods
+
+        internal override string BuildPart(object o)
+        {
+            string part = null;
+
+            BPATOptDir oDir = (BPATOptDir)o;
+            if (oDir.HasCode) addLineToReplacement("<p><a href=\"CODE.html\">Code</a></p>");
+            if (oDir.HasDemos) addLineToReplacement("<p><a href=\"DEMOS.html\">Demos</a></p>");
+            if (oDir.HasGuidance) addLineToReplacement("<p><a href=\"GUIDANCE.html\">Documents</a></p>");
+            if (oDir.HasSamples) addLineToReplacement("<p><a href=\"SAMPLES.html\">Samples</a></p>");
+
+            part = _Replacement.ToString();
+
+            return part;
+        }
+
+        #endregion
+    }
+
+    /// <summary>
+    /// Replacement part for the 'Relative Path' column of all index files.
+    /// </summary>
+    internal class BPATSubFilePart : BPATHtmlPart
+    {
+        #region construction
+
+        internal BPATSubFilePart(string token, string template) : base(token, template) { }
+
+        #endregion
+        #region methods
+
+        internal override string BuildPart(object o)
+        {
+            StringBuilder part = new StringBuilder(((IFileIndexerPart)o).BaseName);
+            
+            // "$$" marks a directory break, so "docs$$intro.htm" becomes "docs\intro.htm" on
+            // Windows.
+            part.Replace("$$", Path.DirectorySeparatorChar.ToString());
+
+            return part.ToString();
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,125 @@
+using System;
+using System.Reflection;
+using System.Windows.Forms;
+
+using Microsoft.SoftwareFactories.Blueprints;
+
+using EnvDTE;
+using System.Xml;
+using System.Xml.Serialization;
+using System.IO;
+using System.Configuration;
+using BASM;
+
+namespace BASMFactoryPlugin
+{
+	public class CommandClass : BPMExtensionBase
+	{
+        private string startupDir;
+        private string sourceDir;
+        private string destDir;
+        private bool buildWeb = false;
+        private bool autoInstall = true;
+
+
+		public override void execute(String command, BPMContextBase context)
+		{
+			switch (command)
+			{
+				case "BUILD":
+				case "BUILDWITHBASM":
+                    // Get the directory and filename of this dll.
+                    string pathName = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
+
+                    // Get the directory path on the local filesystem where these dlls were installed
+                    startupDir = Path.GetDirectoryName(pathName);
+
+				    // Open the config xml file that in the current project where
+				    Project project = context.Target as Project;
+
+                    sourceDir = Path.GetDirectoryName(project.FullName);
+                    destDir = string.Empty;
+
+                    XmlReader reader = new XmlTextReader(Path.Combine(sourceDir,  @"config\Config.xml")) { XmlResolver = null };
+                    XmlSerializer serializer = new XmlSerializer(typeof(EVVADEX.config.Configuration));
+                    EVVADEX.config.Configuration cf = (EVVADEX.config.Configuration)serializer.Deserialize(reader);
+                    reader.Close();
+
+                    if(cf.buildWebsite != null) buildWeb = cf.buildWebsite.value.ToLower() == "true";
+                    if(cf.autoInstall != null) autoInstall = (cf.autoInstall.value.ToLower() != "false");
+
+                    BASMForm frm = new BASMForm(context, cf.project.name, startupDir, sourceDir, destDir, buildWeb, autoInstall);
+
+                    context.UI.ShowDialog(frm);
+
+                    context.Solution["BPMPredefinedProjectName", true].Value = "";
+                break;
+
+				default:
+					context.UI.ShowMessage("Unknown command in BASMFactoryPlugin: " + command);
+					break;
+			}
+		}
+	}
+}
+
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+[System.SerializableAttribute()]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
+[System.ComponentModel.DesignerCategoryAttribute("code")]
+[System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true)]
+[System.Xml.Serialization.XmlRootAttribute(Namespace = "", IsNullable = false)]
+public class BPMWorkflow
+{
+    private BPMWorkflowActivity[] itemsField;
+
+    [System.Xml.Serialization.XmlElementAttribute("Activity", Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+    public BPMWorkflowActivity[] Items
+    {
+        get
+        {
+            return this.itemsField;
+        }
+        set
+        {
+            this.itemsField = value;
+        }
+    }
+}
+
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+[System.SerializableAttribute()]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
+[System.ComponentModel.DesignerCategoryAttribute("code")]
+[System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true)]
+public class BPMWorkflowActivity
+{
+    private string itemField;
+    private string detailsField;
+
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public string item
+    {
+        get
+        {
+            return this.itemField;
+        }
+        set
+        {
+            this.itemField = value;
+        }
+    }
+
+    [System.Xml.Serialization.XmlAttributeAttribute()]
+    public string details
+    {
+        get
+        {
+            return this.detailsField;
+        }
+        set
+        {
+            this.detailsField = value;
+        }
+    }
+}
