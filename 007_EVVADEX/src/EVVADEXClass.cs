@@ -595,9 +595,9 @@ namespace EVVADEX
             {
                 foreach (string extDir in System.IO.Directory.GetDirectories(System.IO.Path.Combine(config.UserContentDir, "extensiondata")))
                 {
-                    // The folder name is found by removing the parent path and backslashes, e.g.
+                    // The leaf folder name, e.g.
                     // C:\p\content\extensiondata\maps gives "maps".
-                    string extn = extDir.Replace(System.IO.Path.GetDirectoryName(extDir), "").Replace("\\", "");
+                    string extn = System.IO.Path.GetFileName(extDir);
                     if (!System.IO.Directory.Exists(System.IO.Path.Combine(user_package_dir, extn)))
                         System.IO.Directory.CreateDirectory(System.IO.Path.Combine(user_package_dir, extn));
                     // CopyDirectory merges into the target folder and throws if a file already

@@ -290,10 +290,10 @@ namespace EVVADEX.config
 
             // this probably should be a config setting
             _userProjectDir = System.IO.Path.Combine(_user_srcDir, "Project");
-            _userContentDir = System.IO.Path.Combine(_user_srcDir, "Content");
+            _userContentDir = System.IO.Path.Combine(_user_srcDir, "content");
             _userPluginDir = System.IO.Path.Combine(_user_srcDir, "Extensions");
 
-            // Project and Extensions are created when missing, but Content is not. Callers must
+            // Project and Extensions are created when missing, but content is not. Callers must
             // not assume it exists.
             if (!Directory.Exists(_userProjectDir)) // this is okay - they can specify in config
                 Directory.CreateDirectory(_userProjectDir);
@@ -613,9 +613,9 @@ namespace EVVADEX.config
             string[] dirNames = Directory.GetDirectories(packageDir);
             foreach (string dirName in dirNames)
             {
-                // Strips the parent path and any backslashes to keep only the leaf folder name.
+                // Keeps only the leaf folder name.
                 // "C:\src\Acme_package\Acme-RSS\Docs" becomes "Docs".
-                string subdirName = dirName.Replace(Path.GetDirectoryName(dirName), "").Replace(@"\", "");
+                string subdirName = Path.GetFileName(dirName);
                 string description = "ContentDirectory";
                 {
                     //content can have content, resource and customaction

@@ -2,7 +2,7 @@ using System;
 using System.Xml.Serialization;
 using System.Xml.Schema;
 
-using EVVADEX.EVVADEXContentMgr;
+using static EVVADEX.EVVADEXContentMgr;
 
 namespace EVVADEX.config
 {
