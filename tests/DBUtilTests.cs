@@ -12,7 +12,7 @@ namespace Blueprints.Tests
             Directory.CreateDirectory(Path.Combine(db, "Backup"));
             File.WriteAllText(Path.Combine(db, "BlueprintsDB.mdf"), "data v1");
             File.WriteAllText(Path.Combine(db, "BlueprintsDB_log.LDF"), "log v1");
-            string reg = MonoHost.RegistryWith("BPMDBDir", db + "/");
+            string reg = MonoHost.RegistryWith(MonoHost.ExplorerKey, "BPMDBDir", db + "/");
 
             string output = MonoHost.Run("DBUtil.exe", reg, "\n", "-BPMCAPTURE");
             Assert.Contains("Copied to Backup directory", output);
@@ -30,8 +30,8 @@ namespace Blueprints.Tests
         [Fact]
         public void UnsetValueIsReportedAndOtherArgumentsEndQuietly()
         {
-            Assert.Contains("BPMDBDir registry key not set", MonoHost.Run("DBUtil.exe", MonoHost.RegistryWith(null, null), "", "-BPMCAPTURE"));
-            Assert.Equal("", MonoHost.Run("DBUtil.exe", MonoHost.RegistryWith("BPMDBDir", MonoHost.TempDir() + "/"), "", "-OTHER"));
+            Assert.Contains("BPMDBDir registry key not set", MonoHost.Run("DBUtil.exe", MonoHost.RegistryWith(), "", "-BPMCAPTURE"));
+            Assert.Equal("", MonoHost.Run("DBUtil.exe", MonoHost.RegistryWith(MonoHost.ExplorerKey, "BPMDBDir", MonoHost.TempDir() + "/"), "", "-OTHER"));
         }
     }
 }

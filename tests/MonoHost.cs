@@ -1,14 +1,18 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 
 namespace Blueprints.Tests
 {
     // Runs the programs as their start commands do (mono, MONO_IOMAP=all), with the registry
-    // pointed at a temp folder of the test's own.
+    // pointed at a temp folder of the test's own; closes the message boxes the parts show.
     internal static class MonoHost
     {
-        public const string ExplorerKey = @"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\BlueprintsExplorer";
+        public const string ExplorerKey = @"SOFTWARE\Microsoft\BlueprintsExplorer";
 
         public static string TempDir()
         {
@@ -17,21 +21,33 @@ namespace Blueprints.Tests
             return dir;
         }
 
-        // Writes one registry value into a new temp registry, as `csharp -e Registry.SetValue` would.
-        public static string RegistryWith(string name, string value)
+        // A new temp registry holding the values given as key (under HKLM), name, value, ...;
+        // written as Mono keeps them, as `csharp -e Registry.SetValue` would.
+        public static string RegistryWith(params string[] keyNameValues)
         {
             string reg = TempDir();
-            string keyDir = Path.Combine(reg, "LocalMachine", "software", "microsoft", "blueprintsexplorer");
-            Directory.CreateDirectory(keyDir);
-            if (name != null)
-                File.WriteAllText(Path.Combine(keyDir, "values.xml"),
-                    "<values>\n<value name=\"" + name + "\"\ntype=\"string\">" + value + "</value>\n</values>\n");
+            for (int i = 0; i < keyNameValues.Length; i += 3)
+            {
+                string keyDir = Path.Combine(reg, "LocalMachine", keyNameValues[i].ToLower().Replace('\\', '/'));
+                Directory.CreateDirectory(keyDir);
+                string values = Path.Combine(keyDir, "values.xml");
+                string old = File.Exists(values) ? File.ReadAllText(values).Replace("</values>\n", "") : "<values>\n";
+                File.WriteAllText(values, old + "<value name=\"" + keyNameValues[i + 1] + "\"\ntype=\"string\">" + keyNameValues[i + 2] + "</value>\n</values>\n");
+            }
             return reg;
+        }
+
+        // The test process's own registry: a temp folder, set before its first use.
+        public static void InProcessRegistry(string name, string value)
+        {
+            if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null)
+                Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", TempDir());
+            Microsoft.Win32.Registry.SetValue(@"HKEY_LOCAL_MACHINE\" + ExplorerKey, name, value);
         }
 
         public static string Run(string exe, string registry, string stdin, params string[] args)
         {
-            var psi = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe) + "\" " + string.Join(" ", args))
+            var psi = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe) + "\" " + string.Join(" ", args.Select(a => "\"" + a + "\"")))
             {
                 UseShellExecute = false,
                 RedirectStandardInput = true,
@@ -48,6 +64,24 @@ namespace Blueprints.Tests
                 if (!p.WaitForExit(60000)) { p.Kill(); throw new TimeoutException(exe + " did not end"); }
                 return output;
             }
+        }
+
+        // Runs action on a UI thread; closes each message box it shows and returns their texts.
+        public static string[] ClosingMessageBoxes(Action action)
+        {
+            var texts = new System.Collections.Generic.List<string>();
+            var thread = new Thread(() => action());
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            while (!thread.Join(50))
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                if (box == null)
+                    continue;
+                texts.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
+                box.Invoke(new Action(box.Close));
+            }
+            return texts.ToArray();
         }
     }
 }

@@ -2,9 +2,7 @@ using System;
 using EnvDTE;
 using VSLangProj;
 using System.IO;
-using Microsoft.VisualStudio.TextManager.Interop;
 using Microsoft.VisualStudio.Shell;
-using Microsoft.VisualStudio.Shell.Design.Serialization;
 using Microsoft.VisualStudio.Shell.Interop;
 
 namespace Microsoft.SoftwareFactories.Blueprints

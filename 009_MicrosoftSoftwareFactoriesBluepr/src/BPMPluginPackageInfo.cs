@@ -113,6 +113,7 @@ namespace Microsoft.SoftwareFactories.Blueprints
                 string paramPathname = BPMServices.ContentFilePathname(blueprintInfo[0], new Guid(blueprintInfo[1]));
                 StreamReader sr = new StreamReader(paramPathname);
                 string paramStr = sr.ReadToEnd();
+                sr.Close();
 
                 BASMParamsLib theParamsLib = new BASMParamsLib(paramStr);
                 BASMParams theParams = theParamsLib.BPParams;

@@ -1,0 +1,59 @@
+// Plays the IDE's part: builds the IDE stand-in over a solution folder and calls a plug-in.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using BlueprintsMenuTypes;
+using EnvDTE;
+using Microsoft.SoftwareFactories.Blueprints;
+
+namespace BPMHost
+{
+    class Program
+    {
+        static int Main(string[] args)
+        {
+            switch (args.Length > 0 ? args[0] : "")
+            {
+                case "menu":
+                    // menu <solution folder> <params file> <owner guid> <selection> [this project]
+                    Menu(new DTE(args[1]), args[2], args[3], args[4], args.Length > 5 ? args[5] : "");
+                    return 0;
+            }
+            Console.WriteLine("usage: BPMHost menu <solution folder> <params file> <owner guid> <solution|path in it> [blueprint's project]");
+            return 1;
+        }
+
+        /// <summary>
+        /// Prints the blueprint's menu for the selection: the solution, a project (.csproj), a
+        /// project's folder or a file, given by its path in the solution folder.
+        /// </summary>
+        static void Menu(DTE dte, string paramFile, string owner, string selection, string thisProject)
+        {
+            string path = Path.GetFullPath(Path.Combine(dte.Solution.FullName, selection));
+            object selected = dte.Solution;
+            dteType type = dteType.DTEobj_SOLUTION;
+            if (selection != "solution")
+            {
+                Project project = dte.Solution.Projects
+                    .Where(p => path.StartsWith(Path.GetDirectoryName(p.FullName) + Path.DirectorySeparatorChar) || path == p.FullName)
+                    .OrderByDescending(p => p.FullName.Length).First();
+                type = File.Exists(path) && path != project.FullName ? dteType.DTEobj_ITEM : dteType.DTEobj_PROJECT_ITEM;
+                if (type == dteType.DTEobj_ITEM)
+                    selected = new FileItem(path);
+                else
+                    selected = path == project.FullName ? project : new Project(dte.Solution, path, project);
+            }
+
+            // params file | owner | package id | | | the blueprint's project, as the filters read it
+            var info = new BPMPluginPackageInfo(paramFile + "|" + owner + "|" + owner + "|||" + thisProject);
+            var menu = (IPIMenuList)info.PIObjectRequest(IPackageInfoRequestType.MenuList);
+            List<IPIMenuItem> items = menu.GetMenuList(new MenuListArgs(type, selected, dte, path));
+            if (items == null)
+                Console.WriteLine("(no menu)");
+            else
+                foreach (IPIMenuItem item in items)
+                    Console.WriteLine(item.MenuText + "\t" + item.MenuAction);
+        }
+    }
+}

@@ -1,0 +1,236 @@
+// Stand-in for the IDE that hosts this program (EnvDTE, VSLangProj, the shell and interop types):
+// only the members the project calls. A solution is a folder; a project is a .csproj file in it
+// and a project's folders are projects whose parent item is that project; Globals persist in a
+// file beside the solution folder or project file, so a value set in one run is read in the next.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+
+namespace EnvDTE
+{
+    public class DTE : Microsoft.VisualStudio.OLE.Interop.IServiceProvider
+    {
+        public DTE(string solutionFolder)
+        {
+            Solution = new Solution(Path.GetFullPath(solutionFolder));
+        }
+
+        public Solution Solution { get; private set; }
+
+        public object QueryService(Type serviceType)
+        {
+            return serviceType == typeof(Microsoft.VisualStudio.Shell.Interop.SVsSolution) ? Solution : null;
+        }
+    }
+
+    public class Solution : Microsoft.VisualStudio.Shell.Interop.IVsSolution
+    {
+        public Solution(string folder)
+        {
+            FullName = folder;
+            Globals = new Globals(folder + ".globals");
+        }
+
+        public string FullName { get; private set; }
+        public string FileName { get { return FullName; } }
+        public Globals Globals { get; private set; }
+
+        public IEnumerable<Project> Projects
+        {
+            get
+            {
+                return Directory.GetFiles(FullName, "*.csproj", SearchOption.AllDirectories)
+                    .OrderBy(f => f, StringComparer.Ordinal).Select(f => new Project(this, f, null));
+            }
+        }
+
+        public int GetProjectOfUniqueName(string uniqueName, out Microsoft.VisualStudio.Shell.Interop.IVsHierarchy hierarchy)
+        {
+            hierarchy = Projects.FirstOrDefault(p => p.UniqueName == uniqueName || p.FullName == uniqueName);
+            return hierarchy == null ? 1 : 0;
+        }
+
+        internal string Relative(string path)
+        {
+            return path.Substring(FullName.Length).TrimStart(Path.DirectorySeparatorChar).Replace(Path.DirectorySeparatorChar, '\\');
+        }
+    }
+
+    public interface ProjectItem
+    {
+        string Name { get; }
+        string[] FileNames { get; }
+    }
+
+    /// <summary>A file of a project.</summary>
+    public class FileItem : ProjectItem
+    {
+        public FileItem(string path)
+        {
+            FileNames = new[] { path };
+        }
+
+        public string Name { get { return Path.GetFileName(FileNames[0]); } }
+        public string[] FileNames { get; private set; }
+    }
+
+    /// <summary>A .csproj file, or a folder of one when parent is set.</summary>
+    public class Project : ProjectItem, Microsoft.VisualStudio.Shell.Interop.IVsHierarchy
+    {
+        public const string CSharpKind = "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}";
+        public const string FolderKind = "{6BB5F8EF-4483-11D3-8BCF-00C04F8EC28C}";
+        private readonly Solution solution;
+
+        public Project(Solution solution, string path, Project parent)
+        {
+            this.solution = solution;
+            FullName = Path.GetFullPath(path);
+            ParentProjectItem = parent;
+            Globals = new Globals(FullName + ".globals");
+        }
+
+        public string FullName { get; private set; }
+        public string Name { get { return Path.GetFileNameWithoutExtension(FullName); } }
+        public string UniqueName { get { return solution.Relative(FullName); } }
+        public string[] FileNames { get { return new[] { FullName }; } }
+        public ProjectItem ParentProjectItem { get; private set; }
+        public Globals Globals { get; private set; }
+        public object Object { get { return new VSLangProj.VSProject(); } }
+
+        private string Folder { get { return ParentProjectItem == null ? Path.GetDirectoryName(FullName) : FullName; } }
+
+        /// <summary>A folder's kind, else the first of the file's ProjectTypeGuids, else a C# project.</summary>
+        public string Kind
+        {
+            get
+            {
+                if (ParentProjectItem != null)
+                    return FolderKind;
+                string types = Element("ProjectTypeGuids");
+                return string.IsNullOrEmpty(types) ? CSharpKind : types.Split(';')[0];
+            }
+        }
+
+        public IEnumerable<ProjectItem> ProjectItems
+        {
+            get
+            {
+                foreach (string dir in Directory.GetDirectories(Folder).OrderBy(d => d, StringComparer.Ordinal))
+                    if (Path.GetFileName(dir) != "bin" && Path.GetFileName(dir) != "obj")
+                        yield return new Project(solution, dir, this);
+                foreach (string file in Directory.GetFiles(Folder).OrderBy(f => f, StringComparer.Ordinal))
+                    if (file != FullName && !file.EndsWith(".globals"))
+                        yield return new FileItem(file);
+            }
+        }
+
+        public int GetGuidProperty(uint itemid, int propid, out Guid guid)
+        {
+            guid = new Guid(Element("ProjectGuid"));
+            return 0;
+        }
+
+        private string Element(string name)
+        {
+            XElement e = XDocument.Load(FullName).Descendants().FirstOrDefault(x => x.Name.LocalName == name);
+            return e == null ? null : e.Value;
+        }
+    }
+
+    /// <summary>Named values kept in an XML file.</summary>
+    public class Globals
+    {
+        private readonly string file;
+
+        public Globals(string file)
+        {
+            this.file = file;
+        }
+
+        public object this[string name]
+        {
+            get
+            {
+                XElement v = Load().Elements("variable").FirstOrDefault(e => (string)e.Attribute("name") == name);
+                return v == null ? null : v.Value;
+            }
+            set
+            {
+                XElement doc = Load();
+                doc.Elements("variable").Where(e => (string)e.Attribute("name") == name).Remove();
+                doc.Add(new XElement("variable", new XAttribute("name", name), value));
+                doc.Save(file);
+            }
+        }
+
+        private XElement Load()
+        {
+            return File.Exists(file) ? XElement.Load(file) : new XElement("globals");
+        }
+    }
+}
+
+namespace VSLangProj
+{
+    public class VSProject
+    {
+    }
+}
+
+namespace Microsoft.VisualStudio
+{
+    public static class VSConstants
+    {
+        public const uint VSITEMID_ROOT = 0xFFFFFFFE;
+    }
+}
+
+namespace Microsoft.VisualStudio.OLE.Interop
+{
+    public interface IServiceProvider
+    {
+        object QueryService(Type serviceType);
+    }
+}
+
+namespace Microsoft.VisualStudio.Shell
+{
+    public class ServiceProvider
+    {
+        private readonly Microsoft.VisualStudio.OLE.Interop.IServiceProvider provider;
+
+        public ServiceProvider(Microsoft.VisualStudio.OLE.Interop.IServiceProvider provider)
+        {
+            this.provider = provider;
+        }
+
+        public object GetService(Type serviceType)
+        {
+            return provider.QueryService(serviceType);
+        }
+    }
+}
+
+namespace Microsoft.VisualStudio.Shell.Interop
+{
+    public interface SVsSolution
+    {
+    }
+
+    public interface IVsSolution
+    {
+        int GetProjectOfUniqueName(string uniqueName, out IVsHierarchy hierarchy);
+    }
+
+    public interface IVsHierarchy
+    {
+        int GetGuidProperty(uint itemid, int propid, out Guid guid);
+    }
+
+    public enum __VSHPROPID
+    {
+        VSHPROPID_ProjectIDGuid = -2059,
+    }
+}
