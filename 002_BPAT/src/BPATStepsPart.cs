@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.Text;
 using System.IO;
-using BASMLib;
 using BPAT;
-using BPXMLClasses;
 
 namespace BPAT
 {

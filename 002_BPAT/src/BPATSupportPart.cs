@@ -3,7 +3,6 @@ using System.IO;
 using System.Diagnostics;
 using System.Text;
 using System.Xml;
-using TFsBPATester;
 
 namespace BPAT
 {
