@@ -67,7 +67,7 @@ namespace BPAT
             html = new BPATStepsHtml(path);
             // The workflow steps are read from a text file inside the html tree, not from the
             // package root.
-            html.CreatePage(null, null, System.IO.Path.Combine(_TreePath, "Project.workflow.txt"));
+            html.CreatePage(null, null, System.IO.Path.Combine(_TreePath, "project.workflow.txt"));
           }
 
         /* ******************************************** */

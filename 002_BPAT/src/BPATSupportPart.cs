@@ -85,7 +85,7 @@ namespace BPAT
             // in the order these checks run.
             BPATOptDir oDir = (BPATOptDir)o;
             if (oDir.HasFrameworks) addLineToReplacement("<p><a href=\"FRAMEWORKS.html\">Frameworks</a></p>");
-            if (oDir.HasBPMPackages) addLineToReplacement("<p><a href=\"BPMpackages.html\">Blueprint Packages</a></p>");
+            if (oDir.HasBPMPackages) addLineToReplacement("<p><a href=\"BPMPACKAGES.html\">Blueprint Packages</a></p>");
             if (oDir.HasSamples) addLineToReplacement("<p><a href=\"SAMPLES.html\">Samples</a></p>");
             if (oDir.HasSource) addLineToReplacement("<p><a href=\"SOURCE.html\">Source</a></p>");
 

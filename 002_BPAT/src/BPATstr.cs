@@ -49,11 +49,7 @@ namespace BPAT
 
         public const string CODE_replace        = "$$CODE_REPLACE$$";
         public const string CODE_frame          = "<p><a href=\"FRAMEWORKS.html\">Frameworks</a></p>";
-        /// <summary>
-        /// The link points to BPMpackages.html while TMPL_BPM is BPMPACKAGES.html, so the two only
-        /// resolve to the same page on a case-insensitive file system.
-        /// </summary>
-        public const string CODE_bpm            = "<p><a href=\"BPMpackages.html\">Blueprint Packages</a></p>";
+        public const string CODE_bpm            = "<p><a href=\"BPMPACKAGES.html\">Blueprint Packages</a></p>";
         public const string CODE_samples        = "<p><a href=\"SAMPLES.html\">Samples</a></p>";
         public const string CODE_source         = "<p><a href=\"SOURCE.html\">Source</a></p>";
 
