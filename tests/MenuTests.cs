@@ -136,7 +136,7 @@ namespace Blueprints.Tests
 
             List<IPIMenuItem> menu = new List<IPIMenuItem>();
             Assert.Equal(new[] { "Unable to find command: NOPE" },
-                MonoHost.ClosingMessageBoxes(() => menu = MenuFor("App", "", Menu("Build", "Project", "BUILDIT"), Menu("Nope", "Project", "NOPE"))));
+                MonoHost.ClosingDialogs(() => menu = MenuFor("App", "", Menu("Build", "Project", "BUILDIT"), Menu("Nope", "Project", "NOPE"))));
             Assert.Null(menu);
         }
     }

@@ -66,8 +66,9 @@ namespace Blueprints.Tests
             }
         }
 
-        // Runs action on a UI thread; closes each message box it shows and returns their texts.
-        public static string[] ClosingMessageBoxes(Action action)
+        // Runs action on a UI thread and closes each dialog it shows once done(its text) holds;
+        // returns the texts: a message box's message, another form's controls' text.
+        public static string[] ClosingDialogs(Action action, Func<string, bool> done = null)
         {
             var texts = new System.Collections.Generic.List<string>();
             var thread = new Thread(() => action());
@@ -75,10 +76,15 @@ namespace Blueprints.Tests
             thread.Start();
             while (!thread.Join(50))
             {
-                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault();
                 if (box == null)
                     continue;
-                texts.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
+                string text = (string)box.Invoke(new Func<string>(() => box.GetType().Name == "MessageBoxForm"
+                    ? (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box)
+                    : string.Concat(box.Controls.Cast<Control>().Select(c => c.Text))));
+                if (done != null && !done(text))
+                    continue;
+                texts.Add(text);
                 box.Invoke(new Action(box.Close));
             }
             return texts.ToArray();

@@ -60,9 +60,10 @@ namespace Blueprints.Tests
         {
             Assert.Equal("", MonoHost.Run("Update.exe", MonoHost.RegistryWith(), "", "~/ignored"));
 
+            MonoHost.InProcessRegistry("BPMDBDir", MonoHost.TempDir());
             MethodInfo main = Assembly.Load("Update").GetType("Update.Program").GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
             Assert.Equal(new[] { "bad command line arg: -BPMNONE" },
-                MonoHost.ClosingMessageBoxes(() => main.Invoke(null, new object[] { new[] { "-BPMNONE" } })));
+                MonoHost.ClosingDialogs(() => main.Invoke(null, new object[] { new[] { "-BPMNONE" } })));
         }
     }
 }

@@ -3,9 +3,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using BlueprintsMenuTypes;
 using EnvDTE;
 using Microsoft.SoftwareFactories.Blueprints;
+using Microsoft.VisualStudio.Shell;
 
 namespace BPMHost
 {
@@ -19,9 +21,28 @@ namespace BPMHost
                     // menu <solution folder> <params file> <owner guid> <selection> [this project]
                     Menu(new DTE(args[1]), args[2], args[3], args[4], args.Length > 5 ? args[5] : "");
                     return 0;
+                case "build":
+                    // build <project file>: BASM's BUILD command on the blueprint project
+                    Plugin("BASMFactoryPlugin", "CommandClass").execute("BUILD", ContextFor(args[1]));
+                    return 0;
             }
             Console.WriteLine("usage: BPMHost menu <solution folder> <params file> <owner guid> <solution|path in it> [blueprint's project]");
+            Console.WriteLine("       BPMHost build <project file>");
             return 1;
+        }
+
+        /// <summary>A plug-in class, loaded from Plugins/ as the IDE loads it.</summary>
+        static BPMExtensionBase Plugin(string assembly, string className)
+        {
+            string dll = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins", assembly + ".dll");
+            return (BPMExtensionBase)Assembly.LoadFrom(dll).CreateInstance(assembly + "." + className);
+        }
+
+        /// <summary>The IDE stand-in over the project's folder, with that project as the target.</summary>
+        static BPMContextBase ContextFor(string projectFile)
+        {
+            var dte = new DTE(Path.GetDirectoryName(Path.GetFullPath(projectFile)));
+            return new BPMContextBase(dte, new Project(dte.Solution, projectFile, null), new UIService());
         }
 
         /// <summary>
