@@ -25,9 +25,14 @@ namespace BPMHost
                     // build <project file>: BASM's BUILD command on the blueprint project
                     Plugin("BASMFactoryPlugin", "CommandClass").execute("BUILD", ContextFor(args[1]));
                     return 0;
+                case "init":
+                    // init <solution folder> <project name> <blueprint name> <blueprint project file>
+                    Plugin("BPExtensionLib", "ExtensionClass").execute("INIT", Unfolded(args[1], args[2], args[3], args[4]));
+                    return 0;
             }
             Console.WriteLine("usage: BPMHost menu <solution folder> <params file> <owner guid> <solution|path in it> [blueprint's project]");
             Console.WriteLine("       BPMHost build <project file>");
+            Console.WriteLine("       BPMHost init <solution folder> <project name> <blueprint name> <blueprint project file>");
             return 1;
         }
 
@@ -43,6 +48,20 @@ namespace BPMHost
         {
             var dte = new DTE(Path.GetDirectoryName(Path.GetFullPath(projectFile)));
             return new BPMContextBase(dte, new Project(dte.Solution, projectFile, null), new UIService());
+        }
+
+        /// <summary>
+        /// A solution as the factory that unfolded a blueprint's extension project leaves it: the
+        /// solution values name the project and the blueprint, and the project is the target.
+        /// </summary>
+        static BPMContextBase Unfolded(string solutionFolder, string projectName, string blueprintName, string blueprintProject)
+        {
+            var dte = new DTE(solutionFolder);
+            var context = new BPMContextBase(dte, dte.Solution.Projects.First(p => p.Name == projectName), new UIService());
+            context.Solution["BPMPredefinedProjectName", true].Value = projectName;
+            context.Solution["BPFactoryBlueprintName", true].Value = blueprintName;
+            context.Solution["BPFactoryBlueprintFullName", true].Value = Path.GetFullPath(blueprintProject);
+            return context;
         }
 
         /// <summary>

@@ -62,6 +62,96 @@ namespace EnvDTE
     {
         string Name { get; }
         string[] FileNames { get; }
+        Window Open(string viewKind);
+    }
+
+    /// <summary>An editor window: the stand-in has no editor and only keeps what is asked of it.</summary>
+    public class Window
+    {
+        public Window(string document)
+        {
+            Document = document;
+        }
+
+        public string Document { get; private set; }
+        public bool Visible { get; set; }
+    }
+
+    public static class Constants
+    {
+        public const string vsViewKindPrimary = "{00000000-0000-0000-0000-000000000000}";
+    }
+
+    /// <summary>The items of a project: the files and folders in its folder.</summary>
+    public class ProjectItems : IEnumerable<ProjectItem>
+    {
+        private readonly Func<IEnumerable<ProjectItem>> items;
+
+        internal ProjectItems(Func<IEnumerable<ProjectItem>> items)
+        {
+            this.items = items;
+        }
+
+        /// <summary>A file in the project's folder is one of its items already.</summary>
+        public ProjectItem AddFromFile(string fileName)
+        {
+            return new FileItem(Path.GetFullPath(fileName));
+        }
+
+        public IEnumerator<ProjectItem> GetEnumerator() { return items().GetEnumerator(); }
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
+    }
+
+    /// <summary>A project property: the element of that name in the project file.</summary>
+    public class Property
+    {
+        private readonly string file;
+        private readonly string name;
+
+        internal Property(string file, string name)
+        {
+            this.file = file;
+            this.name = name;
+        }
+
+        public object Value
+        {
+            get
+            {
+                XElement e = XDocument.Load(file).Descendants().FirstOrDefault(x => x.Name.LocalName == name);
+                return e == null ? null : e.Value;
+            }
+            set
+            {
+                XDocument doc = XDocument.Load(file);
+                XNamespace ns = doc.Root.Name.Namespace;
+                XElement e = doc.Descendants().FirstOrDefault(x => x.Name.LocalName == name);
+                if (e == null)
+                {
+                    XElement group = doc.Root.Element(ns + "PropertyGroup");
+                    if (group == null)
+                        doc.Root.AddFirst(group = new XElement(ns + "PropertyGroup"));
+                    group.Add(e = new XElement(ns + name));
+                }
+                e.Value = Convert.ToString(value);
+                doc.Save(file);
+            }
+        }
+    }
+
+    public class Properties
+    {
+        private readonly string file;
+
+        internal Properties(string file)
+        {
+            this.file = file;
+        }
+
+        public Property Item(object index)
+        {
+            return new Property(file, (string)index);
+        }
     }
 
     /// <summary>A file of a project.</summary>
@@ -74,6 +164,11 @@ namespace EnvDTE
 
         public string Name { get { return Path.GetFileName(FileNames[0]); } }
         public string[] FileNames { get; private set; }
+
+        public Window Open(string viewKind)
+        {
+            return new Window(FileNames[0]);
+        }
     }
 
     /// <summary>A .csproj file, or a folder of one when parent is set.</summary>
@@ -92,7 +187,9 @@ namespace EnvDTE
         }
 
         public string FullName { get; private set; }
+        public string FileName { get { return FullName; } }
         public string Name { get { return Path.GetFileNameWithoutExtension(FullName); } }
+        public Properties Properties { get { return new Properties(FullName); } }
         public string UniqueName { get { return solution.Relative(FullName); } }
         public string[] FileNames { get { return new[] { FullName }; } }
         public ProjectItem ParentProjectItem { get; private set; }
@@ -113,17 +210,21 @@ namespace EnvDTE
             }
         }
 
-        public IEnumerable<ProjectItem> ProjectItems
+        public ProjectItems ProjectItems { get { return new ProjectItems(Items); } }
+
+        public Window Open(string viewKind)
         {
-            get
-            {
-                foreach (string dir in Directory.GetDirectories(Folder).OrderBy(d => d, StringComparer.Ordinal))
-                    if (Path.GetFileName(dir) != "bin" && Path.GetFileName(dir) != "obj")
-                        yield return new Project(solution, dir, this);
-                foreach (string file in Directory.GetFiles(Folder).OrderBy(f => f, StringComparer.Ordinal))
-                    if (file != FullName && !file.EndsWith(".globals"))
-                        yield return new FileItem(file);
-            }
+            return new Window(FullName);
+        }
+
+        private IEnumerable<ProjectItem> Items()
+        {
+            foreach (string dir in Directory.GetDirectories(Folder).OrderBy(d => d, StringComparer.Ordinal))
+                if (Path.GetFileName(dir) != "bin" && Path.GetFileName(dir) != "obj")
+                    yield return new Project(solution, dir, this);
+            foreach (string file in Directory.GetFiles(Folder).OrderBy(f => f, StringComparer.Ordinal))
+                if (file != FullName && !file.EndsWith(".globals"))
+                    yield return new FileItem(file);
         }
 
         public int GetGuidProperty(uint itemid, int propid, out Guid guid)
@@ -176,6 +277,10 @@ namespace VSLangProj
 {
     public class VSProject
     {
+        /// <summary>Nothing to do: the stand-in reads a project's items from its folder each time.</summary>
+        public void Refresh()
+        {
+        }
     }
 }
 
