@@ -66,9 +66,10 @@ namespace Blueprints.Tests
             }
         }
 
-        // Runs action on a UI thread and closes each dialog it shows once done(its text) holds;
-        // returns the texts: a message box's message, another form's controls' text.
-        public static string[] ClosingDialogs(Action action, Func<string, bool> done = null)
+        // Runs action on a UI thread and closes each dialog it shows once done(its text) holds, or
+        // lets answer (on the UI thread) close it; returns the texts: a message box's message,
+        // another form's controls' text.
+        public static string[] ClosingDialogs(Action action, Func<string, bool> done = null, Action<Form> answer = null)
         {
             var texts = new System.Collections.Generic.List<string>();
             var thread = new Thread(() => action());
@@ -85,7 +86,7 @@ namespace Blueprints.Tests
                 if (done != null && !done(text))
                     continue;
                 texts.Add(text);
-                box.Invoke(new Action(box.Close));
+                box.Invoke(new Action(() => (answer ?? (f => f.Close()))(box)));
             }
             return texts.ToArray();
         }

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Xml.Serialization;
+using EnvDTE;
 using Microsoft.Win32;
 
 namespace Microsoft.SoftwareFactories.Blueprints
@@ -84,6 +86,72 @@ namespace Microsoft.SoftwareFactories.Blueprints
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// Runs the installed command of that guid: creates the class its host DLL (in its package's
+        /// folder) holds and calls execute with the command's name, the cmd after its "{...}"
+        /// prefix. With a BPMEvent, then reports the package's undo command (its params' undo_guid).
+        /// False when no installed command has that guid.
+        /// </summary>
+        public static bool BPMAction(BPMActionArgs args)
+        {
+            InstalledCommand found = InstalledCommand.All().FirstOrDefault(c => new Guid(c.Command.guid) == args.Guid);
+            if (found == null)
+            {
+                Log("No installed command has the guid " + args.Guid);
+                return false;
+            }
+            string cmd = found.Command.cmd;
+            int open = cmd.IndexOf("{"), close = cmd.IndexOf("}");
+            string prefix = close - open > 0 ? cmd.Substring(open + 1, close - open - 1) : null;
+
+            var extension = (BPMExtensionBase)Assembly.LoadFrom(Path.Combine(found.Folder, found.Command.host)).CreateInstance(found.Command.@class);
+            BPMContextBase context = args.Context;
+            if (context == null)
+            {
+                DTE dte = args.Target is Project ? ((Project)args.Target).DTE : ((Solution)args.Target).DTE;
+                context = new BPMContextBase(dte, args.Target, args.UI);
+            }
+            extension.execute(prefix == null ? cmd : cmd.Substring(close + 1), context);
+
+            if (args.BPMEvent != null)
+            {
+                string paramFile = prefix ?? Directory.GetFiles(found.Folder, "*_Params.xml").First();
+                BASMParams param = new BASMParamsLib(File.ReadAllText(Path.Combine(found.Folder, paramFile))).BPParams;
+                args.BPMEvent(new BlueprintsEventArgs { EventType = BPMEventType.UndoConfiguration, GUID = new Guid(param.undo_guid.value) });
+            }
+            return true;
+        }
+
+        /// <summary>A solution is open; it is a real one when it has been saved.</summary>
+        public static bool CanExpandInSolution(DTE dte, out bool isRealSolution)
+        {
+            isRealSolution = dte.Solution.IsOpen && dte.Solution.Saved;
+            return dte.Solution.IsOpen;
+        }
+
+        /// <summary>Saves a solution that is not saved yet.</summary>
+        public static void PrepareSolutionForManagement(DTE dte)
+        {
+            if (!dte.Solution.Saved)
+                dte.Solution.SaveAs(Path.Combine(dte.Solution.FullName, Path.GetFileName(dte.Solution.FullName) + ".sln"));
+        }
+
+        /// <summary>The string kept in the target's (a project's or solution's) Globals under owner and tag.</summary>
+        public static string GetXMLString(Guid owner, string tag, object target)
+        {
+            return GlobalsOf(target)[owner.ToString("N") + tag] as string;
+        }
+
+        public static void SetXMLString(Guid owner, string tag, object target, string value)
+        {
+            GlobalsOf(target)[owner.ToString("N") + tag] = value;
+        }
+
+        private static Globals GlobalsOf(object target)
+        {
+            return target is Project ? ((Project)target).Globals : ((Solution)target).Globals;
         }
     }
 }

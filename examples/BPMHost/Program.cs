@@ -23,16 +23,24 @@ namespace BPMHost
                     return 0;
                 case "build":
                     // build <project file>: BASM's BUILD command on the blueprint project
-                    Plugin("BASMFactoryPlugin", "CommandClass").execute("BUILD", ContextFor(args[1]));
+                    Plugin("BASMFactoryPlugin", "BASMFactoryPlugin.CommandClass").execute("BUILD", ContextFor(args[1]));
                     return 0;
                 case "init":
                     // init <solution folder> <project name> <blueprint name> <blueprint project file>
-                    Plugin("BPExtensionLib", "ExtensionClass").execute("INIT", Unfolded(args[1], args[2], args[3], args[4]));
+                    Plugin("BPExtensionLib", "BPExtensionLib.ExtensionClass").execute("INIT", Unfolded(args[1], args[2], args[3], args[4]));
+                    return 0;
+                case "config":
+                    // config <command type> <solution folder, none open when it does not exist> [target project]
+                    var dte = new DTE(Directory.Exists(args[2]) ? args[2] : null);
+                    object target = args.Length > 3 ? (object)dte.Solution.Projects.First(p => p.Name == args[3]) : dte.Solution;
+                    Plugin("BlueprintsPlugin", "Microsoft.SoftwareFactories.Blueprints.BlueprintsMultiConfig")
+                        .execute(args[1], new BPMContextBase(dte, target, new UIService()));
                     return 0;
             }
             Console.WriteLine("usage: BPMHost menu <solution folder> <params file> <owner guid> <solution|path in it> [blueprint's project]");
             Console.WriteLine("       BPMHost build <project file>");
             Console.WriteLine("       BPMHost init <solution folder> <project name> <blueprint name> <blueprint project file>");
+            Console.WriteLine("       BPMHost config <command type> <solution folder> [target project]");
             return 1;
         }
 
@@ -40,7 +48,7 @@ namespace BPMHost
         static BPMExtensionBase Plugin(string assembly, string className)
         {
             string dll = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins", assembly + ".dll");
-            return (BPMExtensionBase)Assembly.LoadFrom(dll).CreateInstance(assembly + "." + className);
+            return (BPMExtensionBase)Assembly.LoadFrom(dll).CreateInstance(className);
         }
 
         /// <summary>The IDE stand-in over the project's folder, with that project as the target.</summary>

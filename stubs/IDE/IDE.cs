@@ -12,12 +12,23 @@ namespace EnvDTE
 {
     public class DTE : Microsoft.VisualStudio.OLE.Interop.IServiceProvider
     {
+        /// <summary>The IDE with the solution in that folder open; with null, no solution is open.</summary>
         public DTE(string solutionFolder)
         {
-            Solution = new Solution(Path.GetFullPath(solutionFolder));
+            Solution = new Solution(this, solutionFolder == null ? null : Path.GetFullPath(solutionFolder), true);
         }
 
         public Solution Solution { get; private set; }
+
+        /// <summary>File.NewProject opens a new solution, not saved yet, in a new folder.</summary>
+        public void ExecuteCommand(string commandName, string commandArgs)
+        {
+            if (commandName != "File.NewProject")
+                return;
+            string folder = Path.Combine(Path.GetTempPath(), "Solution-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            Solution.Open(folder, false);
+        }
 
         public object QueryService(Type serviceType)
         {
@@ -27,12 +38,23 @@ namespace EnvDTE
 
     public class Solution : Microsoft.VisualStudio.Shell.Interop.IVsSolution
     {
-        public Solution(string folder)
+        public Solution(DTE dte, string folder, bool saved)
+        {
+            DTE = dte;
+            Open(folder, saved);
+        }
+
+        /// <summary>Like the IDE's, one Solution object stands for whichever solution is open.</summary>
+        internal void Open(string folder, bool saved)
         {
             FullName = folder;
+            Saved = saved;
             Globals = new Globals(folder + ".globals");
         }
 
+        public DTE DTE { get; private set; }
+        public bool IsOpen { get { return FullName != null; } }
+        public bool Saved { get; private set; }
         public string FullName { get; private set; }
         public string FileName { get { return FullName; } }
         public Globals Globals { get; private set; }
@@ -44,6 +66,12 @@ namespace EnvDTE
                 return Directory.GetFiles(FullName, "*.csproj", SearchOption.AllDirectories)
                     .OrderBy(f => f, StringComparer.Ordinal).Select(f => new Project(this, f, null));
             }
+        }
+
+        /// <summary>The stand-in keeps a solution in its folder: saving only marks it saved.</summary>
+        public void SaveAs(string fileName)
+        {
+            Saved = true;
         }
 
         public int GetProjectOfUniqueName(string uniqueName, out Microsoft.VisualStudio.Shell.Interop.IVsHierarchy hierarchy)
@@ -186,6 +214,7 @@ namespace EnvDTE
             Globals = new Globals(FullName + ".globals");
         }
 
+        public DTE DTE { get { return solution.DTE; } }
         public string FullName { get; private set; }
         public string FileName { get { return FullName; } }
         public string Name { get { return Path.GetFileNameWithoutExtension(FullName); } }

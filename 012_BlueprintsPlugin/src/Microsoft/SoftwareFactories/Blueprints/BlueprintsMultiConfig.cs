@@ -12,7 +12,6 @@ using EnvDTE;
 using System.Windows.Forms.Design;             // for IUIService 
 using Microsoft.Win32;
 using Microsoft.SoftwareFactories;
-using Microsoft.SoftwareFactories.Blueprints.DataSet;
 
 namespace Microsoft.SoftwareFactories.Blueprints
 {
@@ -61,6 +60,7 @@ namespace Microsoft.SoftwareFactories.Blueprints
                         {
                             ux = new BlueprintsExplorerUX(context, true);
                         }
+                        ux.masterList = buildRepositoryList(command, _target);
                         if (DialogResult.OK == ux.ShowDialog())
                         {
                             // A solution must exist before the picks are unfolded. When none does,
