@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using Microsoft.SoftwareFactories.Blueprints;
 using System.IO;
 using System.Xml;
-using Microsoft.SoftwareFactories.Blueprints.workflow._WFControl;
+using static Microsoft.SoftwareFactories.Blueprints.workflow._WFControl;
 
 namespace WindowsFormsApplication1
 {

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
-using Microsoft.SoftwareFactories.Blueprints.BlueprintsProcessWorkflowLibrary;
 
 namespace Microsoft.SoftwareFactories.Blueprints.workflow {
     public delegate void CommandDetected(object source, CommandArgs e);
