@@ -217,7 +217,7 @@ namespace BPEdit {
 			foreach (BPMWorkflowActivity act in workflow.Items)
 			{
 				string[] subitems = new string[2];
-				subitems[0] = act.item;
+				subitems[0] = HttpUtility.HtmlDecode(act.item);
 				subitems[1] = act.details;
 
 				if (subitems[0] == null)
@@ -255,6 +255,7 @@ namespace BPEdit {
 				// Changes are written only on OK; Cancel closes without saving.
 				if (activitiesChanged)
 					WriteActivities();
+				OKClicked = true;
 				this.Close();
 			}
 		}
@@ -1066,15 +1067,13 @@ namespace BPEdit {
 			activityMoveUpButton.Enabled = false;
 			activityMoveDownButton.Enabled = false;
 
-			if (activityListView.SelectedIndices[0] > 0)
+			if (activityListView.SelectedIndices[0] > 1)
 				activityMoveUpButton.Enabled = true;
 			else
 				activityMoveUpButton.Enabled = false;
 
-			// Move Down stays disabled for index 0 as well as the last row, so the first activity
-			// never moves; with Move Up disabled at index 1's neighbour check, position 0 also
-			// cannot be swapped into from below by Move Down, but Move Up from index 1 can still
-			// swap into it.
+			// Move Down stays disabled for index 0 as well as the last row, and Move Up for index 1
+			// as well as 0, so the first activity (the Overview) never moves.
 			if (activityListView.SelectedIndices[0] < activityListView.Items.Count - 1 && activityListView.SelectedIndices[0] != 0)
 				activityMoveDownButton.Enabled = true;
 			else
@@ -1110,10 +1109,8 @@ namespace BPEdit {
 		private void saveActivityEditButton_Click(object sender, EventArgs e)
 		{
 			string[] subitems = new string[2];
-			// Only the activity name is HTML-encoded before it is stored in the workflow and shown
-			// in the list; the details file name is kept as typed. In edit mode the list row gets
-			// the raw text instead, so the row and the stored item can differ until the list is
-			// reloaded.
+			// Only the activity name is HTML-encoded before it is stored in the workflow; the list
+			// shows it as typed (decoded when loaded), and the details file name is kept as typed.
 			subitems[0] = HttpUtility.HtmlEncode(activityTextBox.Text);
 			subitems[1] = detailsTextBox.Text;
 
@@ -1136,7 +1133,7 @@ namespace BPEdit {
 				wActs[workflow.Items.Length] = wAct;
 				workflow.Items = wActs;
 
-				ListViewItem xlvi = new ListViewItem(subitems, -1);
+				ListViewItem xlvi = new ListViewItem(new string[] { activityTextBox.Text, subitems[1] }, -1);
 				activityListView.Items.Add(xlvi);
 			}
 			else 
@@ -1218,6 +1215,7 @@ namespace BPEdit {
 			BPMWorkflowActivity swapper = workflow.Items[currentPos - 1];
 			workflow.Items[currentPos - 1] = a;
 			workflow.Items[currentPos] = swapper;
+			this.activitiesChanged = true;
 			// Reloading from the in-memory workflow rebuilds the rows in the new order; it also
 			// resets the edit flags and disables both move buttons until the reselection below
 			// raises SelectedIndexChanged again.
@@ -1235,6 +1233,7 @@ namespace BPEdit {
 			BPMWorkflowActivity swapper = workflow.Items[currentPos + 1];
 			workflow.Items[currentPos + 1] = a;
 			workflow.Items[currentPos] = swapper;
+			this.activitiesChanged = true;
 			this.LoadActivities(false);
 			ListViewItem lvi = activityListView.Items[currentPos + 1];
 			this.activityListView.Focus();
@@ -1269,6 +1268,8 @@ namespace BPEdit {
 			addActivityButton.Enabled = false;
 			activityRemoveButton.Enabled = false;
 			detailsFileBrowserButton.Enabled = true;
+			activityMoveUpButton.Enabled = false;
+			activityMoveDownButton.Enabled = false;
 			// The list is disabled during an edit so the selection, and with it editingActivity,
 			// cannot change before Save.
 			activityListView.Enabled = false;
@@ -1293,6 +1294,7 @@ namespace BPEdit {
 			detailsFileBrowserButton.Enabled = false;
 			activityListView.Enabled = true;
 			activityListView.Focus();
+			activityListView_SelectedIndexChanged(this, EventArgs.Empty);
 		}
 
 		private void detailsFileBrowserButton_Click(object sender, EventArgs e)
