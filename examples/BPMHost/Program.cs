@@ -25,9 +25,14 @@ namespace BPMHost
                     // build <project file>: BASM's BUILD command on the blueprint project
                     Plugin("BASMFactoryPlugin", "CommandClass").execute("BUILD", ContextFor(args[1]));
                     return 0;
+                case "edit":
+                    // edit <blueprint project folder>: BPEdit's workflow editor on the project
+                    Edit(Path.GetFullPath(args[1]));
+                    return 0;
             }
             Console.WriteLine("usage: BPMHost menu <solution folder> <params file> <owner guid> <solution|path in it> [blueprint's project]");
             Console.WriteLine("       BPMHost build <project file>");
+            Console.WriteLine("       BPMHost edit <blueprint project folder>");
             return 1;
         }
 
@@ -43,6 +48,18 @@ namespace BPMHost
         {
             var dte = new DTE(Path.GetDirectoryName(Path.GetFullPath(projectFile)));
             return new BPMContextBase(dte, new Project(dte.Solution, projectFile, null), new UIService());
+        }
+
+        /// <summary>
+        /// Opens the workflow editor on the project's Properties/Config.xml and its
+        /// content/workflow/project.workflow.xml, with the folder's project as the target.
+        /// </summary>
+        static void Edit(string folder)
+        {
+            var editor = new BPEdit.BPEditUX2("", Path.GetFileName(folder), Path.Combine(folder, "Properties", "Config.xml"),
+                ContextFor(Directory.GetFiles(folder, "*.csproj").First()), folder);
+            editor.ShowDialog();
+            Console.WriteLine(editor.OKClicked ? "OK" : "Cancel");
         }
 
         /// <summary>
