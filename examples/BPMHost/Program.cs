@@ -36,11 +36,16 @@ namespace BPMHost
                     Plugin("BlueprintsPlugin", "Microsoft.SoftwareFactories.Blueprints.BlueprintsMultiConfig")
                         .execute(args[1], new BPMContextBase(dte, target, new UIService()));
                     return 0;
+                case "edit":
+                    // edit <blueprint project folder>: BPEdit's workflow editor on the project
+                    Edit(Path.GetFullPath(args[1]));
+                    return 0;
             }
             Console.WriteLine("usage: BPMHost menu <solution folder> <params file> <owner guid> <solution|path in it> [blueprint's project]");
             Console.WriteLine("       BPMHost build <project file>");
             Console.WriteLine("       BPMHost init <solution folder> <project name> <blueprint name> <blueprint project file>");
             Console.WriteLine("       BPMHost config <command type> <solution folder> [target project]");
+            Console.WriteLine("       BPMHost edit <blueprint project folder>");
             return 1;
         }
 
@@ -70,6 +75,18 @@ namespace BPMHost
             context.Solution["BPFactoryBlueprintName", true].Value = blueprintName;
             context.Solution["BPFactoryBlueprintFullName", true].Value = Path.GetFullPath(blueprintProject);
             return context;
+        }
+
+        /// <summary>
+        /// Opens the workflow editor on the project's Properties/Config.xml and its
+        /// content/workflow/project.workflow.xml, with the folder's project as the target.
+        /// </summary>
+        static void Edit(string folder)
+        {
+            var editor = new BPEdit.BPEditUX2("", Path.GetFileName(folder), Path.Combine(folder, "Properties", "Config.xml"),
+                ContextFor(Directory.GetFiles(folder, "*.csproj").First()), folder);
+            editor.ShowDialog();
+            Console.WriteLine(editor.OKClicked ? "OK" : "Cancel");
         }
 
         /// <summary>
