@@ -149,6 +149,14 @@ namespace Blueprints.Tests
         }
 
         [Fact]
+        public void TheBaseAnswersACommandItHasNothingFor()
+        {
+            Project app = App();
+            Assert.Equal(new[] { "Unknown command in BlueprintsCoreExtension: MANAGE" },
+                MonoHost.ClosingDialogs(() => plugin.execute("MANAGE", new BPMContextBase(app.DTE, app, new UIService()))));
+        }
+
+        [Fact]
         public void BPMActionForAnUnknownGuidRunsNothing()
         {
             Project app = App();
