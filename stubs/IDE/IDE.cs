@@ -96,12 +96,6 @@ namespace EnvDTE
     /// <summary>An editor window: the stand-in has no editor and only keeps what is asked of it.</summary>
     public class Window
     {
-        public Window(string document)
-        {
-            Document = document;
-        }
-
-        public string Document { get; private set; }
         public bool Visible { get; set; }
     }
 
@@ -195,7 +189,7 @@ namespace EnvDTE
 
         public Window Open(string viewKind)
         {
-            return new Window(FileNames[0]);
+            return new Window();
         }
     }
 
@@ -243,7 +237,7 @@ namespace EnvDTE
 
         public Window Open(string viewKind)
         {
-            return new Window(FullName);
+            return new Window();
         }
 
         private IEnumerable<ProjectItem> Items()
