@@ -29,6 +29,10 @@ namespace Microsoft.SoftwareFactories.Blueprints
         public IUIService UI { get; private set; }
         public BPMContextServices ContextServices { get; private set; }
 
+        /// <summary>The installed package whose command BPMServices.BPMAction runs: its owner and params file.</summary>
+        public Guid Owner { get; internal set; }
+        public string ParamFile { get; internal set; }
+
         /// <summary>Values kept in the solution's Globals.</summary>
         public BPMContextValues Solution { get { return new BPMContextValues(DTE.Solution.Globals); } }
 

@@ -90,8 +90,9 @@ namespace Microsoft.SoftwareFactories.Blueprints
 
         /// <summary>
         /// Runs the installed command of that guid: creates the class its host DLL (in its package's
-        /// folder) holds and calls execute with the command's name, the cmd after its "{...}"
-        /// prefix. With a BPMEvent, then reports the package's undo command (its params' undo_guid).
+        /// folder, else beside the core) holds and calls execute with the command's name, the cmd
+        /// after its "{...}" prefix, on a context that names the package's owner and params file.
+        /// With a BPMEvent, then reports the package's undo command (its params' undo_guid).
         /// False when no installed command has that guid.
         /// </summary>
         public static bool BPMAction(BPMActionArgs args)
@@ -106,18 +107,23 @@ namespace Microsoft.SoftwareFactories.Blueprints
             int open = cmd.IndexOf("{"), close = cmd.IndexOf("}");
             string prefix = close - open > 0 ? cmd.Substring(open + 1, close - open - 1) : null;
 
-            var extension = (BPMExtensionBase)Assembly.LoadFrom(Path.Combine(found.Folder, found.Command.host)).CreateInstance(found.Command.@class);
+            string host = Path.Combine(found.Folder, found.Command.host);
+            if (!File.Exists(host))
+                host = Path.Combine(Path.GetDirectoryName(new Uri(typeof(BPMServices).Assembly.CodeBase).LocalPath), found.Command.host);
+            var extension = (BPMExtensionBase)Assembly.LoadFrom(host).CreateInstance(found.Command.@class);
             BPMContextBase context = args.Context;
             if (context == null)
             {
                 DTE dte = args.Target is Project ? ((Project)args.Target).DTE : ((Solution)args.Target).DTE;
                 context = new BPMContextBase(dte, args.Target, args.UI);
             }
+            string paramFile = prefix ?? Directory.GetFiles(found.Folder, "*_Params.xml").Select(Path.GetFileName).FirstOrDefault();
+            context.Owner = found.Owner;
+            context.ParamFile = paramFile;
             extension.execute(prefix == null ? cmd : cmd.Substring(close + 1), context);
 
             if (args.BPMEvent != null)
             {
-                string paramFile = prefix ?? Directory.GetFiles(found.Folder, "*_Params.xml").First();
                 BASMParams param = new BASMParamsLib(File.ReadAllText(Path.Combine(found.Folder, paramFile))).BPParams;
                 args.BPMEvent(new BlueprintsEventArgs { EventType = BPMEventType.UndoConfiguration, GUID = new Guid(param.undo_guid.value) });
             }

@@ -74,6 +74,19 @@ namespace EnvDTE
             Saved = true;
         }
 
+        /// <summary>Unfolds the template zip into the destination folder, which makes it a project of the solution.</summary>
+        public Project AddFromTemplate(string fileName, string destination, string projectName, bool exclusive)
+        {
+            System.IO.Compression.ZipFile.ExtractToDirectory(fileName, destination);
+            return new Project(this, Directory.GetFiles(destination, "*.csproj").First(), null);
+        }
+
+        /// <summary>A project belongs to the solution by its folder: removing it deletes that folder.</summary>
+        public void Remove(Project project)
+        {
+            Directory.Delete(Path.GetDirectoryName(project.FullName), true);
+        }
+
         public int GetProjectOfUniqueName(string uniqueName, out Microsoft.VisualStudio.Shell.Interop.IVsHierarchy hierarchy)
         {
             hierarchy = Projects.FirstOrDefault(p => p.UniqueName == uniqueName || p.FullName == uniqueName);
