@@ -3,28 +3,17 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using BlueprintsMenuTypes;
 using EnvDTE;
 using Microsoft.SoftwareFactories.Blueprints;
 using Microsoft.VisualStudio.Shell;
 using Xunit;
 using Project = EnvDTE.Project;
 
-namespace Microsoft.SoftwareFactories.Blueprints
-{
-    // Stands in for the extension that runs a package's canned commands (UNDO, INSERT_PROJECT).
-    public class BASMExtension : BPMExtensionBase
-    {
-        public override void execute(string command, BPMContextBase context)
-        {
-            global::Blueprints.Tests.MultiConfigTests.Ran.Add(command + " on " + (context.Target is Project ? ((Project)context.Target).FullName : ((Solution)context.Target).FullName));
-        }
-    }
-}
-
 namespace Blueprints.Tests
 {
-    // A blueprint's own configuration command, from its Extensions/ DLL.
-    public class ConfigureExtension : BPMExtensionBase
+    // A blueprint's own command, from its Extensions/ DLL.
+    public class PackageExtension : BPMExtensionBase
     {
         public override void execute(string command, BPMContextBase context)
         {
@@ -40,18 +29,21 @@ namespace Blueprints.Tests
         private readonly BlueprintProject bp = new BlueprintProject();
         private readonly BlueprintsMultiConfig plugin = new BlueprintsMultiConfig();
 
-        // A package whose CONFIGURE command runs from its own DLL, and whose canned commands
-        // (INSERT_PROJECT of type Microsoft.Blueprints.Factory.config, UNDO) run from BASMExtension.
+        // A package of the Acme project whose own PACKAGE command runs from its Extensions/ DLL and
+        // whose canned commands (INSERT_PROJECT of the config_command type, UNDO) run from BASMExtension.
         public MultiConfigTests()
         {
             Ran.Clear();
             MonoHost.InProcessRegistry("BPMDBDir", db);
             BPMServices.StaticInit();
-            foreach (string dll in new[] { "Acme.Commands.dll", "Microsoft.SoftwareFactories.BASMExtension.dll" })
-                File.Copy(typeof(MultiConfigTests).Assembly.Location, Path.Combine(bp.Dir, "Extensions", dll), true);
-            bp.Commands("CONFIGURE;{Acme_Params.xml}CONFIGURE;Blueprints.Tests.ConfigureExtension;Acme.Commands.dll");
+            File.Copy(typeof(MultiConfigTests).Assembly.Location, Path.Combine(bp.Dir, "Extensions", "Acme.Commands.dll"), true);
+            bp.Commands(";BUILDIT;Acme.Commands.Build;Acme.Commands.dll", "PACKAGE;{Acme_Params.xml}PACKAGE;Blueprints.Tests.PackageExtension;Acme.Commands.dll");
+        }
+
+        private void Install(string configType)
+        {
             bp.Write("Properties/Config.xml", File.ReadAllText(Path.Combine(bp.Dir, "Properties", "Config.xml"))
-                .Replace("type=\"CONFIGURE\"", "type=\"Microsoft.Blueprints.Factory.config\""));
+                .Replace("type=\"CONFIGURE\"", "type=\"" + configType + "\""));
             bp.Run();
             BPMTestStub.testBPMUpdate(bp.Package);
         }
@@ -85,38 +77,45 @@ namespace Blueprints.Tests
         }
 
         [Fact]
-        public void ConfigureRunsCheckedCommandsAndUndoesUncheckedOnes()
+        public void ConfigureInsertsTheBlueprintsProjectAndUncheckingRemovesIt()
         {
+            Install("CONFIGURE");
             Project app = App();
             Assert.False(Configure(app, true));
-            Assert.Equal(new[] { "CONFIGURE on " + app.FullName }, Ran);
+            Project acme = app.DTE.Solution.Projects.Single(p => p.Name == "Acme");
+            Assert.Equal(Path.Combine(app.DTE.Solution.FullName, "Acme", "Acme.csproj"), acme.FullName);
+            Assert.Equal(Owner, acme.Globals["BPM2PackageID"]);
             string configure = new BPMCommandTypeLookup("CONFIGURE").Cast<BPMCommandTypeLookup>().Single().Key.ToString();
             Assert.Contains("config=\"" + configure + "\" undo=\"" + Params.undo_guid.value + "\"", BPMServices.GetXMLString(new Guid("A73EFE51-4B93-45a8-96D3-DF3D88A5A2A9"), "MultiConfig", app));
 
-            Ran.Clear();
+            var menu = (IPIMenuList)new BPMPluginPackageInfo("Acme_Params.xml|" + Owner + "|" + Owner + "|||").PIObjectRequest(IPackageInfoRequestType.MenuList);
+            Assert.Equal(new[] { "Workflow...", "Feedback...", "Build it" },
+                menu.GetMenuList(new MenuListArgs(dteType.DTEobj_PROJECT_ITEM, acme, app.DTE, acme.FullName)).Select(m => m.MenuText));
+
             Assert.True(Configure(app, true));
-            Assert.Empty(Ran);
+            Assert.Equal(2, app.DTE.Solution.Projects.Count());
 
             Assert.True(Configure(app, false));
-            Assert.Equal(new[] { "UNDO on " + app.FullName }, Ran);
+            Assert.Equal(new[] { app.FullName }, app.DTE.Solution.Projects.Select(p => p.FullName));
             Assert.False(Configure(app, false));
         }
 
         [Fact]
         public void AMalformedUndoGuidIsSkipped()
         {
+            Install("CONFIGURE");
             Project app = App();
             string configure = new BPMCommandTypeLookup("CONFIGURE").Cast<BPMCommandTypeLookup>().Single().Key.ToString();
             BPMServices.SetXMLString(new Guid("A73EFE51-4B93-45a8-96D3-DF3D88A5A2A9"), "MultiConfig", app,
                 "<BPMMulti><item config=\"" + configure + "\" undo=\"not-a-guid\" /></BPMMulti>");
             Assert.True(Configure(app, false));
-            Assert.Empty(Ran);
             Assert.DoesNotContain("<item", BPMServices.GetXMLString(new Guid("A73EFE51-4B93-45a8-96D3-DF3D88A5A2A9"), "MultiConfig", app));
         }
 
         [Fact]
         public void FactoryConfigCreatesASolutionAndRunsThePickedBlueprintsOnIt()
         {
+            Install("Microsoft.Blueprints.Factory.config");
             var dte = new DTE(null);
             string overview = null;
             MonoHost.ClosingDialogs(() => plugin.execute("Microsoft.Blueprints.Factory.config", new BPMContextBase(dte, dte.Solution, new UIService())), answer: form =>
@@ -128,7 +127,7 @@ namespace Blueprints.Tests
             });
             Assert.Equal(BPMServices.ContentFilePathname("Acme.workflow.mht", new Guid(Owner)), overview);
             Assert.True(dte.Solution.IsOpen && dte.Solution.Saved);
-            Assert.Equal(new[] { "INSERT_PROJECT on " + dte.Solution.FullName }, Ran);
+            Assert.Equal(Owner, dte.Solution.Projects.Single(p => p.Name == "Acme").Globals["BPM2PackageID"]);
         }
 
         [Fact]
@@ -157,11 +156,15 @@ namespace Blueprints.Tests
         }
 
         [Fact]
-        public void BPMActionForAnUnknownGuidRunsNothing()
+        public void BPMActionRunsAHostInItsPackageAndNothingForAnUnknownGuid()
         {
+            Install("CONFIGURE");
             Project app = App();
             Assert.False(BPMServices.BPMAction(new BPMActionArgs(Guid.NewGuid(), app, null)));
             Assert.Empty(Ran);
+
+            Assert.True(BPMServices.BPMAction(new BPMActionArgs(new BPMCommandTypeLookup("PACKAGE").Cast<BPMCommandTypeLookup>().Single().Key, app, null)));
+            Assert.Equal(new[] { "PACKAGE on " + app.FullName }, Ran);
         }
     }
 }
