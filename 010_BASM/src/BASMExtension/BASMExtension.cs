@@ -22,7 +22,7 @@ namespace Microsoft.SoftwareFactories.Blueprints
                         BASMParams param = ParamsOf(context);
                         string name = param.proj_name.value;
                         string template = string.IsNullOrEmpty(param.template_name.value) ? name + "_template.zip" : param.template_name.value;
-                        Solution solution = SolutionOf(context);
+                        Solution solution = context.DTE.Solution;
                         Project project = solution.AddFromTemplate(BPMServices.ContentFilePathname(template, context.Owner),
                             Path.Combine(solution.FullName, name), name, false);
                         project.Globals["BPM2PackageID"] = context.Owner.ToString();
@@ -30,8 +30,8 @@ namespace Microsoft.SoftwareFactories.Blueprints
                     }
                 case "UNDO":
                     {
-                        Solution solution = SolutionOf(context);
-                        foreach (Project project in solution.Projects.Cast<Project>().Where(p => (string)p.Globals["BPM2PackageID"] == context.Owner.ToString()).ToList())
+                        Solution solution = context.DTE.Solution;
+                        foreach (Project project in solution.Projects.Where(p => (string)p.Globals["BPM2PackageID"] == context.Owner.ToString()).ToList())
                             solution.Remove(project);
                         break;
                     }
@@ -50,12 +50,6 @@ namespace Microsoft.SoftwareFactories.Blueprints
         private static BASMParams ParamsOf(BPMContextBase context)
         {
             return new BASMParamsLib(File.ReadAllText(BPMServices.ContentFilePathname(context.ParamFile, context.Owner))).BPParams;
-        }
-
-        /// <summary>The target solution, or the target project's.</summary>
-        private static Solution SolutionOf(BPMContextBase context)
-        {
-            return context.Target as Solution ?? ((Project)context.Target).DTE.Solution;
         }
     }
 }
