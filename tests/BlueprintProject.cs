@@ -18,8 +18,8 @@ namespace Blueprints.Tests
             Write("Properties/Config.xml",
                 "<Configuration autoworkflowdisplay=\"true\">\n" +
                 "  <project name=\"Acme\" />\n" +
-                "  <entity name=\"Acme Corp\" url=\"http://acme.example/\" guid=\"6f1c2a34-1111-4222-8333-944455566677\" />\n" +
-                "  <feed page=\"http://acme.example/news\" url=\"http://acme.example/rss\" interval=\"60\" />\n" +
+                "  <entity name=\"Acme &amp; Sons\" url=\"http://acme.example/?a=1&amp;b=2\" guid=\"6f1c2a34-1111-4222-8333-944455566677\" />\n" +
+                "  <feed page=\"http://acme.example/news?a=1&amp;b=2\" url=\"http://acme.example/rss\" interval=\"60\" />\n" +
                 "  <config_command type=\"CONFIGURE\" description=\"\" />\n" +
                 "  <feedbackemail value=\"bp@acme.example\" />\n" +
                 "  <menus><menu caption=\"Build it\" visibility=\"ThisProject\" command=\"BUILDIT\" /></menus>\n" +

@@ -41,8 +41,10 @@ namespace Blueprints.Tests
             Assert.Contains(param.resources[0].guid, bp.Read("Resources.xml"));
             Assert.Contains("runbeforeinstall=\"true\" command=\"AcceptEula\"", bp.Read("CustomActions.xml"));
 
-            Assert.Contains("GUID=\"6f1c2a34-1111-4222-8333-944455566677\"", bp.Read("Entity.xml"));
-            Assert.Contains("<feed pageURL=\"http://acme.example/news\" rssURL=\"http://acme.example/rss\" interval=\"60\" />", bp.Read("Feeds.xml"));
+            var entity = XDocument.Parse(bp.Read("Entity.xml")).Root;
+            Assert.Equal("6f1c2a34-1111-4222-8333-944455566677", (string)entity.Attribute("GUID"));
+            Assert.Equal("Acme & Sons|http://acme.example/?a=1&b=2", (string)entity.Attribute("name") + "|" + (string)entity.Attribute("url"));
+            Assert.Contains("<feed pageURL=\"http://acme.example/news?a=1&amp;b=2\" rssURL=\"http://acme.example/rss\" interval=\"60\" />", bp.Read("Feeds.xml"));
             Assert.StartsWith("Acme.workflow.mht\r\nStep one;step1.mht", bp.Read("Acme.workflow.txt"));
             Assert.True(File.Exists(Path.Combine(bp.Package, "Acme.workflow.mht")));
             Assert.Equal("map", bp.Read("maps/m.txt"));
@@ -79,6 +81,26 @@ namespace Blueprints.Tests
             Assert.Equal(startup, (string)commands[0].Attribute("guid"));
             Assert.Equal("{Acme_Params.xml}CONFIG_VIEWPOINT", (string)commands[6].Attribute("cmd"));
             Assert.Contains("BPMStartupGUID=\"" + startup + "\"", File.ReadAllText(Path.Combine(bp.Dir, "Properties", "StartupGUID.xml")));
+        }
+
+        [Fact]
+        public void ACommandWithoutAHostGetsTheDefaultHost()
+        {
+            var bp = new BlueprintProject();
+            bp.Commands(";BUILDIT;Acme.Commands.Build;Acme.Commands.dll", "DEPLOY;DEPLOY_CMD;Acme.Commands.Deploy;");
+            bp.Run();
+            Assert.Equal("EVVADEXPlugin.dll", (string)CommandsOf(bp).Single(c => (string)c.Attribute("cmd") == "DEPLOY_CMD").Attribute("host"));
+        }
+
+        [Fact]
+        public void TheSourceZipBuiltIsTheOneTheManifestAndParamsName()
+        {
+            var bp = new BlueprintProject("  <includeSource value=\"true\" />\n");
+            bp.Run();
+            string name = new BASMParamsLib(bp.Read("Acme_Params.xml")).BPParams.source_zip.value;
+            Assert.StartsWith("Acme_BPSOURCE.zip", name);
+            Assert.Contains("name=\"" + name + "\"", bp.Read("Manifest.xml"));
+            Assert.True(File.Exists(Path.Combine(bp.Package, name)));
         }
 
         [Theory]

@@ -497,7 +497,7 @@ namespace EVVADEX
                         param.InfoGuid = newCommandId.ToString();
                         break;
                     case EVVADEXConfigCommand.GPType.startup:
-                        param.InfoGuid = newCommandId.ToString();
+                        param.StartupGuid = newCommandId.ToString();
                         break;
                     case EVVADEXConfigCommand.GPType.manage:
                         param.ManageGuid = newCommandId.ToString();
@@ -734,6 +734,7 @@ namespace EVVADEX
                     else
                     {
                         sourceName = sourceName + System.DateTime.Now.Ticks.ToString();
+                        sourceZipPath = Path.Combine(user_package_dir, sourceName);
                         config.Log("Copying source to: " + sourceName);
                         // The log file is closed while the source folder is zipped and reopened afterwards
                         string logFilepath = config.closeLogFileAndGetPath();
@@ -793,7 +794,7 @@ namespace EVVADEX
                 if (File.Exists(Path.Combine(path, projName + ".csproj")))
                 {
                     StreamReader sr = new StreamReader(Path.Combine(path, projName + ".csproj"));
-                    StreamWriter sw = new StreamWriter(Path.Combine(path, projName.Replace(suffix, "") + ".csproj"), false);
+                    StreamWriter sw = new StreamWriter(Path.Combine(path, projName.Substring(0, projName.Length - suffix.Length) + ".csproj"), false);
                     while (!sr.EndOfStream)
                     {
                         string line = sr.ReadLine();

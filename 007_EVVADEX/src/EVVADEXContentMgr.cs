@@ -128,7 +128,7 @@ namespace EVVADEX
         }
 
         /// <summary>
-        /// Registered names keep their mapped kind. An unregistered .dll is a plugin when the path
+        /// Registered names keep their mapped kind. An unregistered .dll is a plugin when its name
         /// starts with the project prefix and a dot, otherwise a plugin library. Anything else
         /// counts as content.
         /// </summary>
@@ -144,9 +144,8 @@ namespace EVVADEX
             }
            else if (nakedfile.ToLower().EndsWith (".dll")) 
             {
-                // Compares against the full filename argument, not the bare name, so a path with a
-                // folder part never matches the prefix.
-                if ( filename.ToLower().StartsWith(projectPrefix.ToLower() + ".") )
+                // Compares against the bare name, so a path with a folder part matches too.
+                if ( nakedfile.ToLower().StartsWith(projectPrefix.ToLower() + ".") )
                 type = manifestType.plugin;
                 else
                     type = manifestType.pluginlib;

@@ -89,7 +89,7 @@ namespace EVVADEX
             {
                 XmlDocument doc = getManifest(manifestPathname);
                 verifyIt(doc);
-                validateChain(doc);
+                validateChain(doc, entityGuid);
                 regurgitateIt(doc, Path.GetDirectoryName(manifestPathname));
                 fRet = true;
             }
@@ -107,7 +107,7 @@ namespace EVVADEX
             return fRet;
         }
 
-        private static void validateChain(XmlDocument doc)
+        private static void validateChain(XmlDocument doc, Guid entityGuid)
         {
             try
             {
@@ -120,10 +120,11 @@ namespace EVVADEX
                 // convert our base64 encoded string to a usable byte array for the constructor
                 X509Certificate2 cert = new X509Certificate2(System.Convert.FromBase64String(base64Cert));
 
-                // we only want to process valid chains from our CA (The GlidePath X.509 CA)
+                // we only want to process valid chains from our CA (The GlidePath X.509 CA),
+                // for a certificate issued to this entity
                 string certIssuer = cert.Issuer;
 
-                if (!certIssuer.Equals(GlidePathCAName))
+                if (!certIssuer.Equals(GlidePathCAName) || !cert.Subject.Equals(guid2Subject(entityGuid), StringComparison.OrdinalIgnoreCase))
                     throw new Exception();
 
                 X509Chain chain = new X509Chain();
@@ -207,8 +208,9 @@ namespace EVVADEX
         {
             // remove the existing signature
             XmlNodeList sigs = doc.GetElementsByTagName("Signature");
-            foreach (XmlNode sig in sigs)
-                sig.ParentNode.RemoveChild(sig);
+            // the list is live: it shrinks as each signature is removed
+            while (sigs.Count > 0)
+                sigs[0].ParentNode.RemoveChild(sigs[0]);
         }
 
         private static void digestIt(XmlDocument doc, string rootedPath, IGCATLog config)

@@ -90,9 +90,9 @@ namespace EVVADEX.builders
                 description = string.Empty;
 
 
-            // Any host other than one ending in basmextension.dll must start with the package name
-            // and a dot, compared without case, e.g. package "Sales" allows "Sales.Tools.dll".
-            if (!host.ToLower().EndsWith("basmextension.dll") && !host.ToLower().StartsWith(packageName.ToLower() + "."))
+            // Any host other than the default or one ending in basmextension.dll must start with the
+            // package name and a dot, compared without case, e.g. package "Sales" allows "Sales.Tools.dll".
+            if (host != host_default && !host.ToLower().EndsWith("basmextension.dll") && !host.ToLower().StartsWith(packageName.ToLower() + "."))
                 throw new EVVADEXException ("All Extension assemblies for this blueprint must be named: " + packageName + ".xxxx.dll" );
 
             BPMCommandsCommand command = new BPMCommandsCommand();

@@ -40,8 +40,8 @@ namespace EVVADEX.builders
 
             newGuid = new Guid (guid);
 
-            newEntity.Replace ("$$NAME$$", name);
-            newEntity.Replace ("$$URL$$", url);
+            newEntity.Replace ("$$NAME$$", System.Security.SecurityElement.Escape(name));
+            newEntity.Replace ("$$URL$$", System.Security.SecurityElement.Escape(url));
             newEntity.Replace ("$$GUID$$", guid);
 
             addString(newEntity.ToString());

@@ -36,8 +36,8 @@ namespace EVVADEX.builders
 
             if ((page != string.Empty) && (url != string.Empty) && (interval != null) && (interval != string.Empty))
             {
-                newFeed.Replace("$$PAGE$$", page);
-                newFeed.Replace("$$RSS$$", url);
+                newFeed.Replace("$$PAGE$$", System.Security.SecurityElement.Escape(page));
+                newFeed.Replace("$$RSS$$", System.Security.SecurityElement.Escape(url));
                 newFeed.Replace("$$INTERVAL$$", interval);
 
                 addString(newFeed.ToString());

@@ -40,10 +40,11 @@ namespace EVVADEX.builders
             }
 
             // ok, we know everything that we need.  lets write it out
-            System.IO.StreamWriter sw = new System.IO.StreamWriter(inFilename);
-            XmlSerializer s = new XmlSerializer(typeof(BPMResourcesXml));
-            s.Serialize(sw, resourcesObj);
-            sw.Close();
+            using (System.IO.StreamWriter sw = new System.IO.StreamWriter(inFilename))
+            {
+                XmlSerializer s = new XmlSerializer(typeof(BPMResourcesXml));
+                s.Serialize(sw, resourcesObj);
+            }
         }
 
         // add a resource to our manifest file.

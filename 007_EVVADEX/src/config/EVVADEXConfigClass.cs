@@ -233,7 +233,7 @@ namespace EVVADEX.config
                     if (!ourTemplatePathname.ToLower().EndsWith(".zip"))
                         Log("Building template from project <" + ourTemplatePathname + ">");
                     else
-                        Log("Using user specified pre-built template <" + _userTemplateZipName + ">");
+                        Log("Using user specified pre-built template <" + ourTemplatePathname + ">");
                 }
 
             }
@@ -397,10 +397,9 @@ namespace EVVADEX.config
             if (isPackageArchive)
             {
                 XmlSerializer sxml = new XmlSerializer(typeof(BPMCommands));
-                XmlReader xmlConfigReader = XmlReader.Create(_commandArchivePathname);
-
-                BPMCommands cmnds = (BPMCommands)sxml.Deserialize(xmlConfigReader);
-                xmlConfigReader.Close();
+                BPMCommands cmnds;
+                using (XmlReader xmlConfigReader = XmlReader.Create(_commandArchivePathname))
+                    cmnds = (BPMCommands)sxml.Deserialize(xmlConfigReader);
                 // A missing attribute, or any value other than "true" such as "True", is treated
                 // as a new build.
                 if (cmnds.configured != null && cmnds.configured == "true")
@@ -630,7 +629,6 @@ namespace EVVADEX.config
             {
                 // need to create the custom actions xml so we can add to the manifest!
                 // create
-                StreamWriter TextOut = new StreamWriter(Path.Combine(_userPackageDir, _userCustomActionsFileName));
                 XmlSerializer sxml = new XmlSerializer(typeof(BPMCustomActions));
                 //
                 BPMCustomActions CustomActionsObj = new BPMCustomActions();
@@ -653,8 +651,8 @@ namespace EVVADEX.config
                 }
 
                 // write it out
-                sxml.Serialize(TextOut, CustomActionsObj);
-                TextOut.Close();
+                using (StreamWriter TextOut = new StreamWriter(Path.Combine(_userPackageDir, _userCustomActionsFileName)))
+                    sxml.Serialize(TextOut, CustomActionsObj);
 
                 evvadexManifest = new EVVADEXConfigManifest(_userCustomActionsFileName, "1.0", _userCustomActionsFileName, string.Empty, EVVADEXContentMgr.manifestType.content);
             }

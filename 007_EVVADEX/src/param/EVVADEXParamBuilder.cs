@@ -260,6 +260,11 @@ namespace EVVADEX.param
       get{return _infoGuid;}
       set{_infoGuid = value;}
     }
+    internal string StartupGuid
+    {
+      get{return _startupGuid;}
+      set{_startupGuid = value;}
+    }
     internal string ManageGuid
     {
       get{return _manageGuid;}
