@@ -21,7 +21,7 @@ namespace Blueprints.Tests
             Write("guidance/docs/Guide.txt", "guide");
             Write("guidance/docs/Setup/Install.txt", "install");
             Write("content/workflow/project.workflow.txt",
-                "project.workflow.mht\r\nStep one;step1.mht\r\nRead on;http://acme.example/docs\r\nThink it over\r\n");
+                "project.workflow.mht\r\nStep one;step1.mht\r\nRead on;http://acme.example/docs\r\nThink it over\r\nOpen it again;step1.mht\r\n");
             // Word's MHT form: multipart/related, the page quoted-printable, an image part beside it.
             Write("content/workflow/step1.mht",
                 "MIME-Version: 1.0\r\nContent-Type: multipart/related;\r\n\tboundary=\"----=_NextPart_01\"\r\n\r\n" +

@@ -43,6 +43,7 @@ namespace Blueprints.Tests
 
             string steps = bp.Page("STEPS.html");
             Assert.Contains("<a href=\"step1.html\">Step one</a><br/>", steps);
+            Assert.Contains("<a href=\"step1.html\">Open it again</a><br/>", steps);
             Assert.Contains("<a href=\"http://acme.example/docs\">Read on</a><br/>", steps);
             Assert.Contains("<a href=\"BLANK.html\">Think it over</a><br/>", steps);
             Assert.DoesNotContain("project.workflow", steps);
@@ -117,6 +118,7 @@ namespace Blueprints.Tests
         [InlineData("/p/code/src", "/p/html/sub", "..\\..\\code/src")]
         [InlineData("/p/a/b/c", "/p/x/y/z/", "..\\..\\..\\a/b/c")]
         [InlineData("/p/docs", "/p/html", "..\\docs")]
+        [InlineData("/p/WEB/htmlx", "/p/WEB/html", "..\\htmlx")] // siblings sharing leading letters
         public void RelativeLinksGoUpFromTheHtmlFolder(string target, string start, string expected)
         {
             Assert.Equal(expected, BPATUtil.GetRelativePath(target, start));

@@ -100,7 +100,8 @@ namespace BPAT
           string target,
           string start)
           {
-            // The common prefix is counted character by character, not folder by folder. For
+            // The common prefix is counted character by character, then cut back to its last
+            // separator unless the two paths are the same, so it never ends inside a folder name. For
             // target "C:\p\code\src" and start "C:\p\html\sub", the shared part is "C:\p\", which
             // leaves "code\src" and "html\sub". The result is "..\..\code\src".
             string answer = null;
@@ -108,6 +109,8 @@ namespace BPAT
 
             // Find the number of directories that match
             int iCount = CountMatch(target, start);
+            if (iCount < target.Length || iCount < start.Length)
+              iCount = target.Substring(0, iCount).LastIndexOf(Path.DirectorySeparatorChar) + 1;
 
             String a = String.Empty, b = String.Empty;
             if (iCount < target.Length) a = target.Substring(iCount);

@@ -92,10 +92,9 @@ namespace BPAT
 
             try
             {
-                // File.Copy does not overwrite, so a file linked from two steps raises
-                // BPATFileCopyException. Only FileNotFoundException counts as not found; a missing
-                // directory is a copy error.
-                File.Copy(srcPName, Path.Combine(dstPath, fileName));
+                // A file linked from two steps is copied again over itself. Only
+                // FileNotFoundException counts as not found; a missing directory is a copy error.
+                File.Copy(srcPName, Path.Combine(dstPath, fileName), true);
                 ret = 1;
             }
             catch (FileNotFoundException)
