@@ -129,6 +129,21 @@ namespace Blueprints.Tests
         }
 
         [Fact]
+        public void WithoutAWorkflowFileTheListStartsEmptyAndOKWritesTheFile()
+        {
+            File.Delete(workflowFile);
+            BPEditUX2 form = Open();
+            Assert.Empty(Rows(form));
+            Click(form, "btnEdit_Click");
+            Click(form, "activityRemoveButton_Click");
+            Click(form, "btnAdd_Click");
+            form.activityTextBox.Text = "Overview";
+            Click(form, "saveActivityEditButton_Click");
+            Click(form, "button1_Click");
+            Assert.Equal(new[] { "Overview|" }, Written());
+        }
+
+        [Fact]
         public void TheOverviewRowCannotBeRemoved()
         {
             BPEditUX2 form = Open();

@@ -177,8 +177,8 @@ namespace BPEdit {
 			// The configuration file is read once at construction to fill evvadex.
 			XmlSerializer x1 = new XmlSerializer(typeof(EVVADEX.config.Configuration));
 			XmlReader xmlReader = XmlReader.Create(filename);
-			evvadex = (EVVADEX.config.Configuration)x1.Deserialize(xmlReader);
-			xmlReader.Close();
+			try { evvadex = (EVVADEX.config.Configuration)x1.Deserialize(xmlReader); }
+			finally { xmlReader.Close(); }
 
 			LoadActivities(true);
 			activityListView.Focus();
@@ -201,15 +201,16 @@ namespace BPEdit {
 				// where WriteActivities saves.
 				activityFilePath = Path.Combine(sourceDir, "content\\workflow\\project.workflow.xml");
 
-				// When the file is missing, workflow stays null and the list keeps its designer
-				// contents.
+				// When the file is missing, the workflow starts with no activities and OK writes it.
 				if (!File.Exists(activityFilePath))
-					return;
-
-				xmlReader = XmlReader.Create(activityFilePath);
-				xmlSerializer = new XmlSerializer(typeof(BPMWorkflow));
-				workflow = (BPMWorkflow)xmlSerializer.Deserialize(xmlReader);
-				xmlReader.Close();
+					workflow = new BPMWorkflow { Items = new BPMWorkflowActivity[0] };
+				else
+				{
+					xmlReader = XmlReader.Create(activityFilePath);
+					xmlSerializer = new XmlSerializer(typeof(BPMWorkflow));
+					workflow = (BPMWorkflow)xmlSerializer.Deserialize(xmlReader);
+					xmlReader.Close();
+				}
 			}
 
 			activityListView.Items.Clear();
@@ -1102,6 +1103,8 @@ namespace BPEdit {
 
 		private void btnEdit_Click(object sender, System.EventArgs e)
 		{
+			if (activityListView.SelectedItems.Count == 0)
+				return;
 			enterActivityEditingMode();
 			activityTextBox.Focus();
 		}
@@ -1151,6 +1154,8 @@ namespace BPEdit {
 
 		private void activityRemoveButton_Click(object sender, System.EventArgs e)
 		{
+			if (activityListView.SelectedItems.Count == 0)
+				return;
 			int i = activityListView.SelectedIndices[0];
 			int ii = i;
 			// A single remaining activity is never removed, so the array below always has at least
