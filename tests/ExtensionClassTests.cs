@@ -50,13 +50,17 @@ namespace Blueprints.Tests
         }
 
         [Fact]
-        public void AnotherCommandChangesNothing()
+        public void AnotherCommandOrAMissingProjectChangesNothing()
         {
             string csproj = Read("Acme.Ext.csproj");
             new ExtensionClass().execute("CONFIG", context);
             Assert.Equal(csproj, Read("Acme.Ext.csproj"));
             Assert.Equal("namespace YourNameSpace { }", Read("T4Helper.cs"));
             Assert.Null(context.Project["LocationOfParentConfig"]);
+
+            context.Solution["BPMPredefinedProjectName"].Value = "Acme.Missing";
+            Assert.Equal(new[] { "projectToGenerateExtensionClass == null" }, MonoHost.ClosingDialogs(() => new ExtensionClass().execute("INIT", context)));
+            Assert.Equal(csproj, Read("Acme.Ext.csproj"));
         }
     }
 }

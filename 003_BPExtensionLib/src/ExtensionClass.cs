@@ -43,7 +43,11 @@ namespace BPExtensionLib
                     // Any command other than "INIT" leaves the project untouched.
                     return;
             }
-
+            if (projectToGenerateExtensionClass == null)
+            {
+                MessageBox.Show("projectToGenerateExtensionClass == null");
+                return;
+            }
 
             //get project where we need to run guidance and get id of project
             VSProject project = projectToGenerateExtensionClass.Object as VSProject;
@@ -152,8 +156,7 @@ namespace BPExtensionLib
         // Reads a file and returns contents as a string
         protected string LoadFileAsString(String fileName)
         {
-            // On any read failure the result stays "", and callers go on to replace text in it and
-            // write it back.
+            // A read failure reaches the caller, so no file is written back empty.
             string result = "";
             StreamReader reader = null;
 
@@ -162,7 +165,8 @@ namespace BPExtensionLib
 
                 result = reader.ReadToEnd();
 
-            } catch { // ignore
+            } catch { // pass it on
+                throw;
             } finally {
                 try { // Clean up...
                     // Close is guarded so a failure during cleanup cannot replace the returned
