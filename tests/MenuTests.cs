@@ -89,6 +89,7 @@ namespace Blueprints.Tests
         }
 
         [Theory]
+        [InlineData("", "App", "", true)] // no rules: always shown
         [InlineData("Solution", "solution", "", true)]
         [InlineData("Solution", "App", "", false)]
         [InlineData("Project", "App", "", true)]

@@ -170,9 +170,7 @@ namespace Microsoft.SoftwareFactories.Blueprints
                                     {
                                         if (theParams.resources != null && theParams.resources.Length > 0)
                                         {
-                                            // The first resource that supports the rule wins; if
-                                            // the last one is an IMenuFilter that does not support
-                                            // it, it is still used.
+                                            // The first resource that supports the rule wins.
                                             foreach (BASMParamsResource resource in theParams.resources)
                                             {
                                                 object resourceObj = BPMServices.BPMGetResource(new Guid(resource.guid));
@@ -185,10 +183,10 @@ namespace Microsoft.SoftwareFactories.Blueprints
                                                     {
                                                         break;
                                                     }
+                                                    customMenuFilter = null;
                                                 }
                                             }
-                                            // Only reached as null when the last resource is not
-                                            // an IMenuFilter.
+                                            // Null when no resource supports the rule.
                                             if (customMenuFilter == null)
                                             {
                                                 BPMServices.Log("Couldn't find a resource which supported: " + filter + " as a menu filter");
@@ -215,65 +213,64 @@ namespace Microsoft.SoftwareFactories.Blueprints
                                     bool visible_arg = customMenuFilter.Visible(theParams, MLargs, filter + "|" + argValue);
                                     if(debugging) BPMServices.Log("Visibility filter returned: " + visible_arg.ToString());
                                     // Entries are shown only if every rule passes; an empty or
-                                    // null visibility string skips this block and the entry is
-                                    // never added.
+                                    // null visibility string has no rules, so the entry shows.
                                     visible_overall &= visible_arg;
                                 }
                             }
+                        }
 
-                            if (visible_overall) // if this menu item should be visible under these conditions
+                        if (visible_overall) // if this menu item should be visible under these conditions
+                        {
+                            // start of test whether command is a valid guid
+                            found = false;
+                            try
                             {
-                                // start of test whether command is a valid guid
-                                found = false;
-                                try
-                                {
-                                    // A command that is already a GUID is used directly; otherwise
-                                    // it is looked up by name in the blueprint's commands.
-                                    Guid guid = new Guid(command);
-                                    if(debugging) BPMServices.Log("Adding caption: " + caption + " as GUID " + guid.ToString());
-                                    mis.Add(new BPMMenuItem(guid.ToString(), caption));
-                                    found = true;
-                                }
-                                catch
-                                {
-                                }
+                                // A command that is already a GUID is used directly; otherwise
+                                // it is looked up by name in the blueprint's commands.
+                                Guid guid = new Guid(command);
+                                if(debugging) BPMServices.Log("Adding caption: " + caption + " as GUID " + guid.ToString());
+                                mis.Add(new BPMMenuItem(guid.ToString(), caption));
+                                found = true;
+                            }
+                            catch
+                            {
+                            }
 
-                                if (!found)
+                            if (!found)
+                            {
+                                if (theParams.commands != null)
                                 {
-                                    if (theParams.commands != null)
+                                    // find the cmd within this param
+                                    string cmdGuid = string.Empty;
+                                    foreach (BASMParamsCommand cmd in theParams.commands)
                                     {
-                                        // find the cmd within this param
-                                        string cmdGuid = string.Empty;
-                                        foreach (BASMParamsCommand cmd in theParams.commands)
+                                        // The name match is case-sensitive, and the first
+                                        // matching command is used.
+                                        if (cmd.cmd == command)
                                         {
-                                            // The name match is case-sensitive, and the first
-                                            // matching command is used.
-                                            if (cmd.cmd == command)
-                                            {
-                                                cmdGuid = cmd.guid;
-                                                break;
-                                            }
+                                            cmdGuid = cmd.guid;
+                                            break;
                                         }
-                                        // end of search for cmd
+                                    }
+                                    // end of search for cmd
 
-                                        if (cmdGuid != string.Empty)
-                                        {
-                                            if (debugging) BPMServices.Log("Adding caption: " + caption + " from command " + command + " GUID=" + cmdGuid);
-                                            mis.Add(new BPMMenuItem(cmdGuid, caption));
-                                        }
-                                        else
-                                        {
-                                            BPMServices.Log("Unable to find command " + command + " for menu caption " + caption);
-                                            System.Windows.Forms.MessageBox.Show("Unable to find command: " + command);
-                                            return null;
-                                        }
+                                    if (cmdGuid != string.Empty)
+                                    {
+                                        if (debugging) BPMServices.Log("Adding caption: " + caption + " from command " + command + " GUID=" + cmdGuid);
+                                        mis.Add(new BPMMenuItem(cmdGuid, caption));
                                     }
                                     else
                                     {
-                                        BPMServices.Log("No commands to search for caption: " + caption + ", command=" + command);
-                                        System.Windows.Forms.MessageBox.Show("No commands defined in this Blueprint: " + command);
+                                        BPMServices.Log("Unable to find command " + command + " for menu caption " + caption);
+                                        System.Windows.Forms.MessageBox.Show("Unable to find command: " + command);
                                         return null;
                                     }
+                                }
+                                else
+                                {
+                                    BPMServices.Log("No commands to search for caption: " + caption + ", command=" + command);
+                                    System.Windows.Forms.MessageBox.Show("No commands defined in this Blueprint: " + command);
+                                    return null;
                                 }
                             }
                         }
