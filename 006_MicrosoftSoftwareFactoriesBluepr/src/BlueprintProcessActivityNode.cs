@@ -24,6 +24,10 @@ namespace Microsoft.SoftwareFactories.Blueprints
         public int Sequence { get; set; }
         public bool IsComplete { get; set; }
 
+        // Set while this node's cross-dependencies are being checked.
+        [NonSerialized]
+        private bool checkingCrossDependencies;
+
         /// <summary>
         /// A null activity makes the root placeholder, whose Name is the empty string.
         /// </summary>
@@ -101,16 +105,22 @@ namespace Microsoft.SoftwareFactories.Blueprints
             }
 
             //Check whether any cross-dependency activity is blocked                    
+            // A cycle of cross names that leads back here does not block this node.
+            if (checkingCrossDependencies)
+                return false;
+            checkingCrossDependencies = true;
             foreach (string name in CrossDependencyNames)
             {                
                 // A cross-dependency blocks only when it is itself blocked, not when it is merely
-                // incomplete; a cycle of cross names recurses without end.
+                // incomplete.
                 BlueprintProcessActivityNode node = root.FindNode(name);
                 if ((node != null) && (node.IsBlocked()))
                 {
+                    checkingCrossDependencies = false;
                     return true;
                 }
             }            
+            checkingCrossDependencies = false;
             return false;
         }
 

@@ -38,13 +38,15 @@ namespace WindowsFormsApplication1
             blueprintProcessWorkflowControl1.Initialize(storageService, linkHandler, codeHandler,directoryWF,activeBlueprints, instanceChangeHandler);
             // The reader is created before the state check, so wfFileName must exist even when
             // state is given.
-            XmlReader reader = XmlReader.Create(wfFileName);
-            // A non-empty state loads by a new Guid rather than from the file; the state text
-            // itself is not passed on.
-            if (!String.IsNullOrEmpty(state))
-                blueprintProcessWorkflowControl1.LoadProcessWorkflow(Guid.NewGuid());
-            else
-                blueprintProcessWorkflowControl1.LoadProcessWorkflow(reader);
+            using (XmlReader reader = XmlReader.Create(wfFileName))
+            {
+                // A non-empty state loads by a new Guid rather than from the file; the state text
+                // itself is not passed on.
+                if (!String.IsNullOrEmpty(state))
+                    blueprintProcessWorkflowControl1.LoadProcessWorkflow(Guid.NewGuid());
+                else
+                    blueprintProcessWorkflowControl1.LoadProcessWorkflow(reader);
+            }
             
             
         }

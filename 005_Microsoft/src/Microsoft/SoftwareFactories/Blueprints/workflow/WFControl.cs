@@ -99,11 +99,11 @@ namespace Microsoft.SoftwareFactories.Blueprints.workflow {
 
         /// <summary>
         /// Takes a one-based step number and converts it to a zero-based list index. Steps above
-        /// maxStep are clamped to maxStep, and 0 or negative values select item 0. With maxStep 0
-        /// nothing is selected.
+        /// maxStep + 1 (the last item) are clamped to it, and 0 or negative values select item 0.
+        /// With maxStep 0 nothing is selected.
         /// </summary>
         private void selectMaybe(int StepNumber) {
-           int sn = (StepNumber > maxStep) ? maxStep : StepNumber;
+           int sn = (StepNumber > maxStep + 1) ? maxStep + 1 : StepNumber;
            if(0 > --sn) sn = 0;
            if(maxStep > 0) {
                if(!workflowList.Items[sn].Selected) {
@@ -114,11 +114,11 @@ namespace Microsoft.SoftwareFactories.Blueprints.workflow {
 
 
         //
-        // the currently selected step
+        // the currently selected step, one-based as the setter takes it
         //
         public int SelectedStep {
             get {
-                return currentSelectedStep;
+                return currentSelectedStep + 1;
             }
             set {
                 selectMaybe(value);
@@ -269,6 +269,9 @@ namespace Microsoft.SoftwareFactories.Blueprints.workflow {
             foreach(string step in elts) {
                 steps.Add(step.Split(delim, StringSplitOptions.RemoveEmptyEntries));
             }
+            // Text with no steps at all gets the placeholder steps, as before a setup call.
+            if (0 == steps.Count)
+                failsafeSteps();
             validateSteps();
         }
 
@@ -370,7 +373,7 @@ namespace Microsoft.SoftwareFactories.Blueprints.workflow {
         }
 
         private void bindingNavigatorMoveLastItem_Click(object sender, EventArgs e) {
-            SelectedStep = maxStep;
+            SelectedStep = maxStep + 1;
         }
 
         private void bindingNavigatorMoveNextItem_Click(object sender, EventArgs e) {
