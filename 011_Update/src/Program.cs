@@ -15,6 +15,9 @@ namespace Update {
         const string setupArg = "-BPMSETUP";
 
         static void Main(string[] args) {
+            // No arguments at all is a bad command line, reported below.
+            if (args.Length == 0)
+                args = new string[] { "" };
             // Arguments starting with "~" end the run quietly, before services are initialised.
             if (args[0].StartsWith("~"))
                 return;

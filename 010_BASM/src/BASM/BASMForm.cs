@@ -240,10 +240,10 @@ namespace BASM
 
             this.LogLine("Processsing project.workflow.xml");
 
-            XmlReader reader = new XmlTextReader(xmlf) { XmlResolver = null };
             XmlSerializer serializer = new XmlSerializer(typeof(BPMWorkflow));
-            BPMWorkflow wf = (BPMWorkflow)serializer.Deserialize(reader);
-            reader.Close();
+            BPMWorkflow wf;
+            using (XmlReader reader = new XmlTextReader(xmlf) { XmlResolver = null })
+                wf = (BPMWorkflow)serializer.Deserialize(reader);
 
             // Both outputs are removed first, so File.Copy for the overview does not fail on a
             // page left from an earlier run.
@@ -254,38 +254,43 @@ namespace BASM
 
             System.IO.StreamWriter fw = new StreamWriter(workflow);
 
-            foreach (BPMWorkflowActivity a in wf.Items)
+            try
             {
-                // Overview entries are matched without regard to case. Overview.mht is copied to
-                // project.workflow.mht, and the text file gets that page name as its line, so more
-                // than one overview entry makes File.Copy throw because the target already exists.
-                if (a.item.ToLower() == "overview")
+                foreach (BPMWorkflowActivity a in wf.Items ?? new BPMWorkflowActivity[0])
                 {
-                    if (!System.IO.File.Exists(System.IO.Path.Combine(baseDir, "Overview.mht")))
+                    // Overview entries are matched without regard to case. Overview.mht is copied to
+                    // project.workflow.mht, and the text file gets that page name as its line, so more
+                    // than one overview entry makes File.Copy throw because the target already exists.
+                    if (a.item.ToLower() == "overview")
                     {
-                        this.LogLine("**** ERROR: Overview.MHT missing ****");
-                        fw.Close();
-                        return false;
+                        if (!System.IO.File.Exists(System.IO.Path.Combine(baseDir, "Overview.mht")))
+                        {
+                            this.LogLine("**** ERROR: Overview.MHT missing ****");
+                            fw.Close();
+                            return false;
+                        }
+                        this.LogLine("Processing: Overview");
+                        System.IO.File.Copy(System.IO.Path.Combine(baseDir, "Overview.mht"), System.IO.Path.Combine(baseDir, "project.workflow.mht"));
+                        fw.WriteLine("project.workflow.mht");
                     }
-                    this.LogLine("Processing: Overview");
-                    System.IO.File.Copy(System.IO.Path.Combine(baseDir, "Overview.mht"), System.IO.Path.Combine(baseDir, "project.workflow.mht"));
-                    fw.WriteLine("project.workflow.mht");
-                }
-                else
-                {
-                    this.LogLine("Processing: " + a.item);
-                    // The item text is HTML-decoded and each ";" becomes " - ", because ";;"
-                    // separates the item from its details. For example "A;B" with details "x" is
-                    // written as "A - B;;x".
-                    string line = System.Web.HttpUtility.HtmlDecode(a.item).Replace(@";", @" - ");
-                    if (string.IsNullOrEmpty(a.details))
-                        fw.WriteLine(line);
                     else
-                        fw.WriteLine(line + ";;" + a.details);
+                    {
+                        this.LogLine("Processing: " + a.item);
+                        // The item text is HTML-decoded and each ";" becomes " - ", because ";;"
+                        // separates the item from its details. For example "A;B" with details "x" is
+                        // written as "A - B;;x".
+                        string line = System.Web.HttpUtility.HtmlDecode(a.item).Replace(@";", @" - ");
+                        if (string.IsNullOrEmpty(a.details))
+                            fw.WriteLine(line);
+                        else
+                            fw.WriteLine(line + ";;" + a.details);
+                    }
                 }
             }
-
-            fw.Close();
+            finally
+            {
+                fw.Close();
+            }
 
             this.LogLine("Activity Assembly Complete");
 

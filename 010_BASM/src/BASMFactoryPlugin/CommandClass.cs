@@ -40,10 +40,10 @@ namespace BASMFactoryPlugin
                     sourceDir = Path.GetDirectoryName(project.FullName);
                     destDir = string.Empty;
 
-                    XmlReader reader = new XmlTextReader(Path.Combine(sourceDir,  @"config\Config.xml")) { XmlResolver = null };
                     XmlSerializer serializer = new XmlSerializer(typeof(EVVADEX.config.Configuration));
-                    EVVADEX.config.Configuration cf = (EVVADEX.config.Configuration)serializer.Deserialize(reader);
-                    reader.Close();
+                    EVVADEX.config.Configuration cf;
+                    using (XmlReader reader = new XmlTextReader(Path.Combine(sourceDir,  @"config\Config.xml")) { XmlResolver = null })
+                        cf = (EVVADEX.config.Configuration)serializer.Deserialize(reader);
 
                     if(cf.buildWebsite != null) buildWeb = cf.buildWebsite.value.ToLower() == "true";
                     if(cf.autoInstall != null) autoInstall = (cf.autoInstall.value.ToLower() != "false");

@@ -72,6 +72,7 @@ namespace Microsoft.SoftwareFactories.Blueprints
                                     {
                                         MessageBox.Show("No Solution Created, cannot unfold selected Blueprint",
                                                         "Unfolding Cancelled", MessageBoxButtons.OK);
+                                        break;
                                     }
                                     else
                                     {
