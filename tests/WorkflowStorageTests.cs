@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Blueprints.Tests
 {
-    // The workflow window's (WFControl) and the process workflow library's (006) storage services: the
+    // The workflow window's (WFControl) and the process workflow library's storage services: the
     // part of the workflow jobs that runs without WPF and WF3.
     public class WorkflowStorageTests
     {
