@@ -97,7 +97,7 @@ namespace Blueprints.Tests
             Assert.Equal(new[] { "Overview|", "Build & test!|", "Deploy <live>|deploy.mht", "Ship|" }, Rows(form));
             Assert.Equal(original, File.ReadAllText(workflowFile));
 
-            Click(form, "button1_Click");
+            Click(form, "okButton_Click");
             Assert.True(form.OKClicked);
             // Names are stored HTML-encoded once, as BASM decodes them.
             Assert.Equal(new[] { "Overview|", "Build &amp; test!|", "Deploy &lt;live&gt;|deploy.mht", "Ship|" }, Written());
@@ -109,7 +109,7 @@ namespace Blueprints.Tests
             BPEditUX2 form = Open();
             Select(form, 3);
             Click(form, "activityMoveUpButton_Click");
-            Click(form, "button2_Click");
+            Click(form, "cancelButton_Click");
             Assert.False(form.OKClicked);
             Assert.Equal(original, File.ReadAllText(workflowFile));
 
@@ -117,13 +117,13 @@ namespace Blueprints.Tests
             Select(form, 1);
             Click(form, "btnEdit_Click");
             form.activityTextBox.Text = "Plan it";
-            Assert.Equal(new[] { "Please Save or Revert your edits first" }, MonoHost.ClosingDialogs(() => Click(form, "button1_Click")));
+            Assert.Equal(new[] { "Please Save or Revert your edits first" }, MonoHost.ClosingDialogs(() => Click(form, "okButton_Click")));
             Assert.False(form.OKClicked);
             Assert.Equal(original, File.ReadAllText(workflowFile));
 
             Click(form, "cancelActivityEditButton_Click");
             Assert.Equal("Plan", form.activityTextBox.Text);
-            Click(form, "button1_Click");
+            Click(form, "okButton_Click");
             Assert.True(form.OKClicked);
             Assert.Equal(original, File.ReadAllText(workflowFile));
         }
@@ -139,7 +139,7 @@ namespace Blueprints.Tests
             Click(form, "btnAdd_Click");
             form.activityTextBox.Text = "Overview";
             Click(form, "saveActivityEditButton_Click");
-            Click(form, "button1_Click");
+            Click(form, "okButton_Click");
             Assert.Equal(new[] { "Overview|" }, Written());
         }
 

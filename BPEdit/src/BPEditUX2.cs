@@ -17,8 +17,8 @@ namespace BPEdit {
 	public class BPEditUX2 : Form 
 	{
 
-		private System.Windows.Forms.Button button1;
-		private System.Windows.Forms.Button button2;
+		private System.Windows.Forms.Button okButton;
+		private System.Windows.Forms.Button cancelButton;
 		private System.Windows.Forms.PictureBox pictureBox1;
 		private System.Windows.Forms.SplitContainer splitContainer1;
 		private System.Windows.Forms.ListView activityListView;
@@ -242,7 +242,7 @@ namespace BPEdit {
 		}
 
 
-		private void button1_Click(object sender, EventArgs e)
+		private void okButton_Click(object sender, EventArgs e)
 		{
 
 			if(inAdd || inEdit)
@@ -275,7 +275,7 @@ namespace BPEdit {
 			}
 		}
 
-		private void button2_Click(object sender, EventArgs e)
+		private void cancelButton_Click(object sender, EventArgs e)
 		{
 			if(inAdd || inEdit)
 			{
@@ -392,8 +392,8 @@ namespace BPEdit {
             "MyBlueprint.MyPlugin.dll",
             "MyPlugin.MyClass",
             "Menu Command"}, -1);
-			this.button1 = new System.Windows.Forms.Button();
-			this.button2 = new System.Windows.Forms.Button();
+			this.okButton = new System.Windows.Forms.Button();
+			this.cancelButton = new System.Windows.Forms.Button();
 			this.pictureBox1 = new System.Windows.Forms.PictureBox();
 			this.activityMoveDownButton = new System.Windows.Forms.Button();
 			this.activityMoveUpButton = new System.Windows.Forms.Button();
@@ -472,26 +472,26 @@ namespace BPEdit {
 			this.splitContainer1.SuspendLayout();
 			this.SuspendLayout();
 			// 
-			// button1
+			// okButton
 			// 
-			this.button1.Location = new System.Drawing.Point(417, 26);
-			this.button1.Name = "button1";
-			this.button1.Size = new System.Drawing.Size(75, 23);
-			this.button1.TabIndex = 10;
-			this.button1.Text = "&OK";
-			this.button1.UseVisualStyleBackColor = true;
-			this.button1.Click += new System.EventHandler(this.button1_Click);
+			this.okButton.Location = new System.Drawing.Point(417, 26);
+			this.okButton.Name = "okButton";
+			this.okButton.Size = new System.Drawing.Size(75, 23);
+			this.okButton.TabIndex = 10;
+			this.okButton.Text = "&OK";
+			this.okButton.UseVisualStyleBackColor = true;
+			this.okButton.Click += new System.EventHandler(this.okButton_Click);
 			// 
-			// button2
+			// cancelButton
 			// 
-			this.button2.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-			this.button2.Location = new System.Drawing.Point(498, 26);
-			this.button2.Name = "button2";
-			this.button2.Size = new System.Drawing.Size(75, 23);
-			this.button2.TabIndex = 11;
-			this.button2.Text = "&Cancel";
-			this.button2.UseVisualStyleBackColor = true;
-			this.button2.Click += new System.EventHandler(this.button2_Click);
+			this.cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+			this.cancelButton.Location = new System.Drawing.Point(498, 26);
+			this.cancelButton.Name = "cancelButton";
+			this.cancelButton.Size = new System.Drawing.Size(75, 23);
+			this.cancelButton.TabIndex = 11;
+			this.cancelButton.Text = "&Cancel";
+			this.cancelButton.UseVisualStyleBackColor = true;
+			this.cancelButton.Click += new System.EventHandler(this.cancelButton_Click);
 			// 
 			// pictureBox1
 			// 
@@ -935,9 +935,9 @@ namespace BPEdit {
 			// 
 			// splitContainer1.Panel2
 			// 
-			this.splitContainer1.Panel2.Controls.Add(this.button1);
+			this.splitContainer1.Panel2.Controls.Add(this.okButton);
 			this.splitContainer1.Panel2.Controls.Add(this.pictureBox1);
-			this.splitContainer1.Panel2.Controls.Add(this.button2);
+			this.splitContainer1.Panel2.Controls.Add(this.cancelButton);
 			this.splitContainer1.Size = new System.Drawing.Size(608, 341);
 			this.splitContainer1.SplitterDistance = 274;
 			this.splitContainer1.TabIndex = 16;
@@ -1029,7 +1029,7 @@ namespace BPEdit {
 			// 
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-			this.CancelButton = this.button2;
+			this.CancelButton = this.cancelButton;
 			this.ClientSize = new System.Drawing.Size(608, 341);
 			this.ControlBox = false;
 			this.Controls.Add(this.splitContainer1);
