@@ -31,22 +31,22 @@ namespace BPAT
             BPATOptDir optDir = new BPATOptDir(_Map.baseDirs.dest);
 
             // Determine the output tree
-            _TreePath = System.IO.Path.Combine(_Map.baseDirs.dest, "html");
+            _TreePath = System.IO.Path.Combine(_Map.baseDirs.dest, BPATstr.HTML_tree_dir);
 
             // Create the optional Index files
-            checkBuildOptionalIndex(optDir.HasFrameworks, "FRAMEWORKS.html", @"code\frameworks", -1);
+            checkBuildOptionalIndex(optDir.HasFrameworks, BPATstr.TMPL_frameworks, BPATstr.HTML_opt_framwworks, -1);
             // A depth of -1 is never decremented by BPATFileListPart, so subfolder links are not
             // cut off by depth.
-            checkBuildOptionalIndex(optDir.HasBPMPackages, "BPMPACKAGES.html", @"code\BPMpackages", -1);
-            checkBuildOptionalIndex(optDir.HasDocs, "DOCS.html", @"guidance\docs", -1);
-            checkBuildOptionalIndex(optDir.HasSamples, "SAMPLES.html", @"code\samples", -1);
-            checkBuildOptionalIndex(optDir.HasSource, "SOURCE.html", @"code\source", -1);
-            checkBuildOptionalIndex(optDir.HasDemos, "DEMOS.html", @"demos", -1);
-            checkBuildOptionalIndex(optDir.HasMedia, "MEDIA.html", @"guidance\media", -1);
+            checkBuildOptionalIndex(optDir.HasBPMPackages, BPATstr.TMPL_BPM, BPATstr.HTML_opt_BPM, -1);
+            checkBuildOptionalIndex(optDir.HasDocs, BPATstr.TMPL_docs, BPATstr.HTML_opt_docs, -1);
+            checkBuildOptionalIndex(optDir.HasSamples, BPATstr.TMPL_samples, BPATstr.HTML_opt_samples, -1);
+            checkBuildOptionalIndex(optDir.HasSource, BPATstr.TMPL_source, BPATstr.HTML_opt_source, -1);
+            checkBuildOptionalIndex(optDir.HasDemos, BPATstr.TMPL_demos, BPATstr.HTML_opt_demos, -1);
+            checkBuildOptionalIndex(optDir.HasMedia, BPATstr.TMPL_media, BPATstr.HTML_opt_media, -1);
 
             // Unlike the index pages, the guidance page is always built, whether or not a guidance
             // folder exists.
-            string path = System.IO.Path.Combine(_TreePath, "GUIDANCE.html");
+            string path = System.IO.Path.Combine(_TreePath, BPATstr.TMPL_guidance);
             BPATHtml html = new BPATGuidanceHtml(path);
             html.CreatePage(null, null, _TreePath);
 
@@ -55,15 +55,15 @@ namespace BPAT
             // ToC.html
             // Steps.html
 
-            path = System.IO.Path.Combine(_TreePath, "CODE.html");
+            path = System.IO.Path.Combine(_TreePath, BPATstr.TMPL_code);
             html = new BPATCodeHtml(path);
             html.CreatePage(null, null, optDir);
 
-            path = System.IO.Path.Combine(_TreePath, "TOC.html");
+            path = System.IO.Path.Combine(_TreePath, BPATstr.TMPL_toc);
             html = new BPATTocHtml(path);
             html.CreatePage(null, null, optDir);
 
-            path = System.IO.Path.Combine(_TreePath, "STEPS.html");
+            path = System.IO.Path.Combine(_TreePath, BPATstr.TMPL_steps);
             html = new BPATStepsHtml(path);
             // The workflow steps are read from a text file inside the html tree, not from the
             // package root.

@@ -10,7 +10,7 @@ namespace BPAT
           String srcPName) : base(srcPName)
           {
             // The page's only part. ProcessBuild passes the BPATOptDir to it as build info.
-            _Parts.Add(new BPATCodePart("$$CODE_REPLACE$$", null));
+            _Parts.Add(new BPATCodePart(BPATstr.CODE_replace, null));
           }
       }
   }// BPAT NS

@@ -76,24 +76,24 @@ namespace BPAT
           string srcFilePathname,
           string destPath)
           {
-            string tmhPathname = null;
+            string htmlPathname = null;
 
             try
               {
                 BPATUtil.CheckCreateDir(destPath);
                 // The destination folder is created first. Any failure is rethrown with both paths
                 // in the message.
-                tmhPathname = _processMHT(srcFilePathname, destPath);
+                htmlPathname = _processMHT(srcFilePathname, destPath);
               }
             catch (Exception ex)
               {
-                String message = "There was an error converting an MHT file to html <" +
+                String message = BPATMhtConvertException.MSG_STR + " <" +
                   srcFilePathname + " -> " + destPath + ">";
 
                 throw new BPATMhtConvertException(message, ex);
               }
 
-            return tmhPathname;
+            return htmlPathname;
           }
 
         /* ******************************************** */
@@ -122,7 +122,7 @@ namespace BPAT
                     }
                   catch (Exception ex)
                     {
-                      String message = "There was an error converting an MHT file to html <" + file + ">";
+                      String message = BPATMhtConvertException.MSG_STR + " <" + file + ">";
                       throw new BPATMhtConvertException(message, ex);
                     }
 
@@ -151,7 +151,7 @@ namespace BPAT
             catch (Exception ex)
               {
                 // Only errors not already a BPATException are wrapped here.
-                String message = "There was an error converting an MHT file to html < srcPath = " + srcPath + ">";
+                String message = BPATMhtConvertException.MSG_STR + " < srcPath = " + srcPath + ">";
                 throw new BPATMhtConvertException(message, ex);
               }
 

@@ -19,7 +19,7 @@ namespace BPAT
 
         public BPATCopy(BPATCopyMap map)
         {
-            _Map = map; ;
+            _Map = map;
         }
         public void ProcessCopy()
         {
@@ -59,7 +59,7 @@ namespace BPAT
             else
                 if (required)
                 {
-                    msg = "A required Source Directory was not found <" + srcPath + ">";
+                    msg = BPATSourceDirException.MSG_STR + " <" + srcPath + ">";
                     throw new BPATSourceDirException(msg, null);
                 }
 
@@ -106,7 +106,7 @@ namespace BPAT
             }
             catch (Exception ex1)
             {
-                string err = "There was an error creating an empty the target directory <" + dest + ">";
+                string err = BPATDestDirException.MSG_STR + " <" + dest + ">";
                 throw new BPATDestDirException(err, ex1);
             }
         }
@@ -126,7 +126,7 @@ namespace BPAT
             // the subdirectories below.
             int copyCount = 0;
             string[] srcFiles;
-            string srcFilePath;
+            string dstFilePath;
 
             try
             {
@@ -136,21 +136,21 @@ namespace BPAT
                 {
                     try
                     {
-                        srcFilePath = Path.Combine(dstPath, Path.GetFileName(srcFile));
+                        dstFilePath = Path.Combine(dstPath, Path.GetFileName(srcFile));
                         // Overwrite is forced, so a file reached by two map entries with the same
                         // destination keeps the copy made last.
-                        File.Copy(srcFile, srcFilePath, true);  // force overwrite
+                        File.Copy(srcFile, dstFilePath, true);  // force overwrite
                         copyCount++;
                     }
                     catch (Exception aex1)
                     {
-                        string msg1 = "There was an error copying files <" + srcFile + ">";
+                        string msg1 = BPATFileCopyException.MSG_STR + " <" + srcFile + ">";
                         throw new BPATFileCopyException(srcFile, aex1);
                     }
 
                 }
                 if (recursive)
-                    copyCount += BPATUtil.RecurseDirectories(srcPath, dstPath, new BPATUtil.ProcessDirectorys(ProcessDirectorys));
+                    copyCount += BPATUtil.RecurseDirectories(srcPath, dstPath, ProcessDirectorys);
             }
             catch (BPATException bex)
             {
@@ -161,7 +161,7 @@ namespace BPAT
             catch (Exception ex)
             {
                 string err;
-                err = "There was an error copying files < srcPath = " + srcPath + ">";
+                err = BPATFileCopyException.MSG_STR + " < srcPath = " + srcPath + ">";
                 throw new BPATFileCopyException(err, ex);
             }
             return (copyCount);

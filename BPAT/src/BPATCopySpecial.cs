@@ -97,7 +97,7 @@ namespace BPAT
             }
             else if (f.required)
             {
-                msg = "A required file was not found  <" + srcPName + ">";
+                msg = BPATMissingFileException.MSG_STR + " <" + srcPName + ">";
                 throw new BPATMissingFileException(msg, null);
             }
         }
@@ -113,7 +113,7 @@ namespace BPAT
             }
             else if (f.required)
             {
-                msg = "A required file was not found  <" + srcPath + ">";
+                msg = BPATMissingFileException.MSG_STR + " <" + srcPath + ">";
                 throw new BPATMissingFileException(msg, null);
             }
         }
@@ -130,7 +130,7 @@ namespace BPAT
             // Any token other than "wkflow", including none, takes the plain copy.
             switch(f.token)
             {
-                case "wkflow":
+                case BPATstr.SPECIAL_token_workflow:
                     BPATWorkflow.ProcessWorkflowTxt(srcPName, dstPath);
                     break;
                 default:
@@ -154,7 +154,7 @@ namespace BPAT
             }
             catch (Exception e)
             {
-                string msg = "There was an error copying files <" + srcPName + " -> " + Path.Combine(dstPath, fileName) + ">";
+                string msg = BPATFileCopyException.MSG_STR + " <" + srcPName + " -> " + Path.Combine(dstPath, fileName) + ">";
                 throw new BPATFileCopyException(msg, e);
             }
         }

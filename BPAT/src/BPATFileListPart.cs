@@ -53,7 +53,7 @@ namespace BPAT
             int dirrAdded = 0;
             // Every subfolder page is generated from the same SUB.html template in the html
             // folder.
-            string pathToSubHtml = System.IO.Path.Combine(fip.HTMLPath, "SUB.html");
+            string pathToSubHtml = System.IO.Path.Combine(fip.HTMLPath, BPATstr.TMPL_subdir);
 
             string[] dirs = System.IO.Directory.GetDirectories(_IdxDir);
             for (int y = 0; y < dirs.Length; y++)
@@ -70,9 +70,9 @@ namespace BPAT
 
                     // Folder links use fixed markup rather than _Template. The trailing "..."
                     // marks the entry as a folder.
-                    StringBuilder sb = new StringBuilder("<p><a href=\"$$file_link$$\">$$file_txt$$ ...</a></p>");
-                    sb.Replace("$$file_link$$", System.IO.Path.GetFileName(newSubPath));
-                    sb.Replace("$$file_txt$$", System.IO.Path.GetFileName(dirs[y]));
+                    StringBuilder sb = new StringBuilder(BPATstr.SUB_template);
+                    sb.Replace(BPATstr.FILES_link_replace, System.IO.Path.GetFileName(newSubPath));
+                    sb.Replace(BPATstr.FILES_txt_replace, System.IO.Path.GetFileName(dirs[y]));
 
                     addLineToReplacement(sb.ToString());
 
@@ -147,8 +147,8 @@ namespace BPAT
                     // "C:\p\code\src" and "C:\p\html", a file "a.cs" links as "..\code\src\a.cs".
                     string imgLink = BPATUtil.GetRelativePath(_IdxDir, fip.HTMLPath);
 
-                    sb.Replace("$$file_link$$", System.IO.Path.Combine(imgLink, tg));
-                    sb.Replace("$$file_txt$$", System.IO.Path.GetFileName(files[x]));
+                    sb.Replace(BPATstr.FILES_link_replace, System.IO.Path.Combine(imgLink, tg));
+                    sb.Replace(BPATstr.FILES_txt_replace, System.IO.Path.GetFileName(files[x]));
 
                     // write the output pass along
                     addLineToReplacement(sb.ToString());
@@ -161,7 +161,7 @@ namespace BPAT
             // filesAdded also counts subfolder links, so the note appears only when neither files
             // nor listed subfolders were added.
             if (0 == filesAdded && fip.ReportEmpty)
-              addLineToReplacement(" ( Empty Directory ) ");
+              addLineToReplacement(BPATstr.FILES_empty);
 
             buildInfo = Replacement;
 
@@ -175,11 +175,11 @@ namespace BPAT
             // A missing folder yields no text unless ReportEmpty is set.
             if (fip.ReportEmpty)
               {
-              StringBuilder sb = new StringBuilder(" ( Missing Directory $$dir_missing$$  ) ");
+              StringBuilder sb = new StringBuilder(BPATstr.FILES_dir_missing);
 
               // The search text carries one trailing space, so "C:\x" produces " ( Missing
               // Directory C:\x ) ".
-              sb.Replace("$$dir_missing$$ ", _IdxDir);
+              sb.Replace(BPATstr.FILES_dir_missing_replace, _IdxDir);
               addLineToReplacement(sb.ToString());
               }
 

@@ -116,7 +116,7 @@ namespace BPAT
             catch (Exception e)
             {
 
-                msg = "There was an error writing the output of an HTML template <" + _TmplPathname + " -> " + _DstPathname + ">";
+                msg = BPATHtmlWriteException.MSG_STR + " <" + _TmplPathname + " -> " + _DstPathname + ">";
                 throw new BPATHtmlWriteException(msg,e);
             }
             finally
@@ -223,7 +223,7 @@ namespace BPAT
         {
             _IdxDir = idxDir;
             _depth = depth;
-            _Parts.Add(new BPATFileListPart("$$FILES_REPLACE$$", "<p><a href=\"$$file_link$$\">$$file_txt$$</a></p>",depth));
+            _Parts.Add(new BPATFileListPart(BPATstr.FILES_replace, BPATstr.FILES_template,depth));
         }
 
         public override string CreatePage(string dstPath, string dstFname, object info)
@@ -348,9 +348,9 @@ namespace BPAT
         {
             List<FileIndexerInfo> ret = new List<FileIndexerInfo>();
 
-            FileIndexerInfo info = new FileIndexerInfo(Path.Combine(BPATMain.Object.BPATDestinationPath,@"guidance\media"), htmlPath, BaseName, "$$FILES_REPLACE$$","<p><a href=\"$$file_link$$\">$$file_txt$$</a></p>", -1, "media", "$$MEDIA_REPLACE$$", "Multi-media Guidance<br> \n$$FILES_REPLACE$$<br> \n<br>");
+            FileIndexerInfo info = new FileIndexerInfo(Path.Combine(BPATMain.Object.BPATDestinationPath,BPATstr.HTML_opt_media), htmlPath, BaseName, BPATstr.FILES_replace,BPATstr.FILES_template, -1, BPATstr.GUIDANCE_mmedia_tag, BPATstr.GUIDANCE_mmedia_replace, BPATstr.GUIDANCE_mmedia_template);
             ret.Add(info);
-            info = new FileIndexerInfo(Path.Combine(BPATMain.Object.BPATDestinationPath,@"guidance\docs"), htmlPath, BaseName, "$$FILES_REPLACE$$", "<p><a href=\"$$file_link$$\">$$file_txt$$</a></p>", -1, "docs", "$$DOCS_REPLACE$$", "Text based Guidance<br> \n$$FILES_REPLACE$$<br> \n<br>");        
+            info = new FileIndexerInfo(Path.Combine(BPATMain.Object.BPATDestinationPath,BPATstr.HTML_opt_docs), htmlPath, BaseName, BPATstr.FILES_replace, BPATstr.FILES_template, -1, BPATstr.GUIDANCE_docs_tag, BPATstr.GUIDANCE_docs_replace, BPATstr.GUIDANCE_docs_template);        
             ret.Add(info);
 
             return ret;
@@ -366,7 +366,7 @@ namespace BPAT
     {
         internal BPATStepsHtml(string tmpl):base(tmpl)
         {
-            _Parts.Add(new BPATStepsPart("$$STEPS_REPLACE$$", "STEPS.html"));
+            _Parts.Add(new BPATStepsPart(BPATstr.STEPS_replace, BPATstr.TMPL_steps));
         }
     }
 
@@ -378,7 +378,7 @@ namespace BPAT
     {
         internal BPATSubIdxHtml(string tmplPName,string idxDir, int depth) : base(tmplPName, idxDir,depth)
         {
-            _Parts.Add(new BPATSubFilePart("$$SUB_REPLACE$$",null));
+            _Parts.Add(new BPATSubFilePart(BPATstr.SUB_title_replace,null));
         }
     }
 }

@@ -64,10 +64,10 @@ namespace BPAT
             // an unknown name returns null outside debug builds.
             switch (path.ToLower())
             {
-                case "config":
-                    ret = _bpatmain._BPATConfiBPMath;
+                case BPATstr.special_config:
+                    ret = _bpatmain._BPATConfigPath;
                     break;
-                case "htmlroot":
+                case BPATstr.special_html:
                     ret = _bpatmain._BPATHtmlRootPath;
                     break;
                 default:
@@ -135,7 +135,7 @@ namespace BPAT
         {
             BPATBuildHtmlMap map = BPATReadXML.GetBPATBuildHtmlMap();
             // HTML building also uses the destination as both source and destination base.
-            checkCopySpecialSrcDest(map, _BPATDestinationPath, _BPATDestinationPath);
+            checkBuildHtmlSrcDest(map, _BPATDestinationPath, _BPATDestinationPath);
             BPATBuildHtml b = new BPATBuildHtml(map);
             b.ProcessBuild();
         }
@@ -205,7 +205,7 @@ namespace BPAT
         /// <param name="map"></param>
         /// <param name="src"></param>
         /// <param name="dst"></param>
-        private void checkCopySpecialSrcDest(BPATBuildHtmlMap map, string src, string dst)
+        private void checkBuildHtmlSrcDest(BPATBuildHtmlMap map, string src, string dst)
         {
             if (string.IsNullOrEmpty(map.baseDirs.source))
             {
@@ -254,14 +254,14 @@ namespace BPAT
             set { _param = value; }
         }
 
-        private String _BPATConfiBPMath { get { return _Param.BPATConfiBPMath; } }
+        private String _BPATConfigPath { get { return _Param.BPATConfigPath; } }
         private String _BPATHtmlRootPath { get { return _Param.BPATHtmlRootPath; } }
         private String _BPATSourcePath { get { return _Param.BPATSourcePath; } }
         private String _BPATDestinationPath { get { return _Param.BPATDestinationPath; } }
 
         private void setup()
         {
-            BPATReadXML.ConfiBPMath = _BPATConfiBPMath;
+            BPATReadXML.ConfigPath = _BPATConfigPath;
         }
 
     }

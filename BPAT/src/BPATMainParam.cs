@@ -6,7 +6,7 @@ namespace BPAT
     /// </summary>
     public class BPATMainParam
     {
-        public string BPATConfiBPMath = null;
+        public string BPATConfigPath = null;
         public string BPATHtmlRootPath = null;
         public string BPATSourcePath = null;
         public string BPATDestinationPath = null;
@@ -17,9 +17,9 @@ namespace BPAT
         /// Note the argument order: htmlRoot comes before srcPath. Logger must not be null, since
         /// BPATMain.Logger hands it out for every log call.
         /// </summary>
-        public BPATMainParam(string confiBPMath, string htmlRoot, string srcPath, string dstPath, string supportUri, EVVADEX.IGCATLog logger)
+        public BPATMainParam(string configPath, string htmlRoot, string srcPath, string dstPath, string supportUri, EVVADEX.IGCATLog logger)
         {
-            _ConfiBPMath = confiBPMath;
+            _ConfigPath = configPath;
             _SourcePath = srcPath;
             _DestPath = dstPath;
             _HtmlRootPath = htmlRoot;
@@ -27,10 +27,10 @@ namespace BPAT
             _Logger = logger;
         }
 
-        private string _ConfiBPMath
+        private string _ConfigPath
         {
-            get { return BPATConfiBPMath; }
-            set { BPATConfiBPMath = value; }
+            get { return BPATConfigPath; }
+            set { BPATConfigPath = value; }
         }
         private string _SourcePath
         {

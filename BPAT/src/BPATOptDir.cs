@@ -47,13 +47,13 @@ namespace BPAT
         /// </summary>
         private List<optmap> _map = new List<optmap>
    {
-    new optmap(@"code\frameworks", opt.frame, opt.code),
-    new optmap(@"code\BPMpackages", opt.bpm, opt.code),
-    new optmap(@"code\samples", opt.samples, opt.code),
-    new optmap(@"code\source", opt.source, opt.code),
-    new optmap(@"demos", opt.demos, opt.none),
-    new optmap(@"guidance\docs", opt.docs, opt.guidance),
-    new optmap(@"guidance\media", opt.media, opt.guidance)
+    new optmap(BPATstr.HTML_opt_framwworks, opt.frame, opt.code),
+    new optmap(BPATstr.HTML_opt_BPM, opt.bpm, opt.code),
+    new optmap(BPATstr.HTML_opt_samples, opt.samples, opt.code),
+    new optmap(BPATstr.HTML_opt_source, opt.source, opt.code),
+    new optmap(BPATstr.HTML_opt_demos, opt.demos, opt.none),
+    new optmap(BPATstr.HTML_opt_docs, opt.docs, opt.guidance),
+    new optmap(BPATstr.HTML_opt_media, opt.media, opt.guidance)
     };
 
         /// <summary>

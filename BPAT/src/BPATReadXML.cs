@@ -6,19 +6,19 @@ using System.Xml.Serialization;
 namespace BPAT
 {
     /// <summary>
-    /// Loads the XML maps from the configuration directory with XmlSerializer. ConfiBPMath must be
+    /// Loads the XML maps from the configuration directory with XmlSerializer. ConfigPath must be
     /// set first, because with it null, Path.Combine throws ArgumentNullException.
     /// </summary>
     public class BPATReadXML
     {
-        private static string _confiBPMath = null;
+        private static string _configPath = null;
         private const string CopyMapFilename = "BPATCopyMap.xml";
         private const string MHTConvertMapFilename = "BPATMhtMap.xml";
         private const string CopySpecialMapFilename = "BPATCopySpecialMap.xml";
         private const string BuildHtmlMapFilename = "BPATBuildHtmlMap.xml";
 
-        public static string ConfiBPMath
-        { get { return _ConfiBPMath; } set { _ConfiBPMath = value; } }
+        public static string ConfigPath
+        { get { return _ConfigPath; } set { _ConfigPath = value; } }
 
 
         /// <summary>
@@ -82,18 +82,18 @@ namespace BPAT
         }
 
         private static string CopyMapPathname
-        { get { return Path.Combine(_ConfiBPMath, CopyMapFilename); } }
+        { get { return Path.Combine(_ConfigPath, CopyMapFilename); } }
 
         private static string CopySpecialMapPathname
-        { get { return Path.Combine(_ConfiBPMath, CopySpecialMapFilename); } }
+        { get { return Path.Combine(_ConfigPath, CopySpecialMapFilename); } }
 
         private static string MHTConvertMapPathname
-        { get { return Path.Combine(_ConfiBPMath, MHTConvertMapFilename); } }        
+        { get { return Path.Combine(_ConfigPath, MHTConvertMapFilename); } }        
         
         private static string BuildHtmlMapPathname
-        { get { return Path.Combine(_ConfiBPMath, BuildHtmlMapFilename); } }
+        { get { return Path.Combine(_ConfigPath, BuildHtmlMapFilename); } }
 
-        private static string _ConfiBPMath
-        { get { return _confiBPMath; } set { _confiBPMath = value; } }
+        private static string _ConfigPath
+        { get { return _configPath; } set { _configPath = value; } }
     }
 }

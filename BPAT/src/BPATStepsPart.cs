@@ -23,11 +23,11 @@ namespace BPAT
             // no links.
             for (int i = 1; i < als.Count; i++)
             {
-                sb = new StringBuilder("<a href=\"$$step_link$$\">$$step_txt$$</a><br/>");
+                sb = new StringBuilder(BPATstr.STEPS_template);
                 cur = (string[])(als[i]);
-                sb.Replace("$$step_txt$$", cur[0]);
+                sb.Replace(BPATstr.STEPS_txt_replace, cur[0]);
 
-                sb.Replace("$$step_link$$", getLink(cur));
+                sb.Replace(BPATstr.STEPS_link_replace, getLink(cur));
                 addLineToReplacement(sb.ToString());
             }
 

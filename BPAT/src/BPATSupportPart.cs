@@ -84,10 +84,10 @@ namespace BPAT
             // o must be a BPATOptDir; anything else throws InvalidCastException. The links appear
             // in the order these checks run.
             BPATOptDir oDir = (BPATOptDir)o;
-            if (oDir.HasFrameworks) addLineToReplacement("<p><a href=\"FRAMEWORKS.html\">Frameworks</a></p>");
-            if (oDir.HasBPMPackages) addLineToReplacement("<p><a href=\"BPMPACKAGES.html\">Blueprint Packages</a></p>");
-            if (oDir.HasSamples) addLineToReplacement("<p><a href=\"SAMPLES.html\">Samples</a></p>");
-            if (oDir.HasSource) addLineToReplacement("<p><a href=\"SOURCE.html\">Source</a></p>");
+            if (oDir.HasFrameworks) addLineToReplacement(BPATstr.CODE_frame);
+            if (oDir.HasBPMPackages) addLineToReplacement(BPATstr.CODE_bpm);
+            if (oDir.HasSamples) addLineToReplacement(BPATstr.CODE_samples);
+            if (oDir.HasSource) addLineToReplacement(BPATstr.CODE_source);
 
             part = _Replacement.ToString();
 
@@ -114,10 +114,10 @@ namespace BPAT
             string part = null;
 
             BPATOptDir oDir = (BPATOptDir)o;
-            if (oDir.HasCode) addLineToReplacement("<p><a href=\"CODE.html\">Code</a></p>");
-            if (oDir.HasDemos) addLineToReplacement("<p><a href=\"DEMOS.html\">Demos</a></p>");
-            if (oDir.HasGuidance) addLineToReplacement("<p><a href=\"GUIDANCE.html\">Documents</a></p>");
-            if (oDir.HasSamples) addLineToReplacement("<p><a href=\"SAMPLES.html\">Samples</a></p>");
+            if (oDir.HasCode) addLineToReplacement(BPATstr.TOC_code);
+            if (oDir.HasDemos) addLineToReplacement(BPATstr.TOC_demos);
+            if (oDir.HasGuidance) addLineToReplacement(BPATstr.TOC_docs);
+            if (oDir.HasSamples) addLineToReplacement(BPATstr.TOC_samples);
 
             part = _Replacement.ToString();
 
@@ -145,7 +145,7 @@ namespace BPAT
             
             // "$$" marks a directory break, so "docs$$intro.htm" becomes "docs\intro.htm" on
             // Windows.
-            part.Replace("$$", Path.DirectorySeparatorChar.ToString());
+            part.Replace(BPATstr.SUB_sep, Path.DirectorySeparatorChar.ToString());
             addLineToReplacement(part.ToString());
 
             return part.ToString();

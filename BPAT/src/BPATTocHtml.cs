@@ -14,8 +14,8 @@ namespace BPAT
         internal BPATTocHtml(
           String srcPName) : base(srcPName)
           {
-            _Parts.Add(new BPATTOCPart("$$TOC_OPT_REPLACE$$", null));
-            _Parts.Add(new BPATSupportPart("$$TOC_SUPPORT_REPLACE$$", null));
+            _Parts.Add(new BPATTOCPart(BPATstr.TOC_opt_replace, null));
+            _Parts.Add(new BPATSupportPart(BPATstr.TOC_support_replace, null));
           }
 
         ////////////////////////////////////
@@ -26,7 +26,7 @@ namespace BPAT
             // whatever build info the caller passed.
             if (typeof(BPATSupportPart) == p.GetType())
             {
-              buildinfo = System.IO.Path.Combine(BPATMain.Object.BPATSourcePath, @"config\gcatconfig.xml");
+              buildinfo = System.IO.Path.Combine(BPATMain.Object.BPATSourcePath, BPATstr.SPATH_gcatconfig);
             }
 
             return base.BuildPart(p, buildinfo);

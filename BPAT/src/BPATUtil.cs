@@ -26,7 +26,7 @@ namespace BPAT
               }
             catch (Exception ex)
               {
-                String message = "There was an error creating a sub-directory <" + dir + ">";
+                String message = BPATCreateDirException.MSG_STR + " <" + dir + ">";
                 throw new BPATCreateDirException(message, ex);
               }
           }
@@ -56,14 +56,14 @@ namespace BPAT
             string[] dirsFound = System.IO.Directory.GetDirectories(srcPath, "*", System.IO.SearchOption.AllDirectories);
             for (int i = 0; i < dirsFound.Length; i++)
               {
-                String dstPath2 = dirsFound[i];
-                String dir = System.IO.Path.Combine(dstPath, dstPath2.Substring(lenSrcPath));
+                String srcSubDir = dirsFound[i];
+                String dir = System.IO.Path.Combine(dstPath, srcSubDir.Substring(lenSrcPath));
 
                 // Check the dest dir and make it if necessary
                 BPATUtil.CheckCreateDir(dir);
 
                 // We don't want to preserve any directory structures that exist
-                ran += handler(dstPath2, dir, false);
+                ran += handler(srcSubDir, dir, false);
 
               }
 
@@ -170,7 +170,7 @@ namespace BPAT
           {
             // For "DOCS" and "C:\p\guidance\docs\Setup" this gives "DOCS$$Setup.html". A path
             // ending in a separator has an empty file name and gives "DOCS$$.html".
-            string answer = baseName + "$$" + Path.GetFileName(idxPath) + ".html";
+            string answer = baseName + BPATstr.SUB_sep + Path.GetFileName(idxPath) + ".html";
             return answer;
           }
 

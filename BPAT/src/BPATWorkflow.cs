@@ -36,7 +36,7 @@ namespace BPAT
             {
                 // A workflow file missing at copy time stops the run, the same as a missing
                 // required file in BPATCopySpecial.
-                string msg = "A required file was not found  <" + srcPathname + ">";
+                string msg = BPATMissingFileException.MSG_STR + " <" + srcPathname + ">";
                 throw new BPATMissingFileException(msg, null);
             }
 
@@ -49,7 +49,7 @@ namespace BPAT
         private static void copyLinkedFiles(string srcPathname, string dstPath)
         {
             ArrayList l = loadStepsArray(srcPathname);
-            string p2 = Path.GetDirectoryName(srcPathname);  
+            string workflowDir = Path.GetDirectoryName(srcPathname);  
 
 
             // Starts at 1 because the first line is not treated as a step. Only the second field
@@ -59,23 +59,21 @@ namespace BPAT
                 string[] parts = (string[])l[i];
                 if (parts.Length > 1)
                 {
-                    string s = ((string[])l[i])[1];
+                    string s = parts[1];
                     if (!BPATUtil.IsUrl(s))
                     {                        
+                        // Only a malformed path string is logged and skipped here. A missing
+                        // linked file is logged inside copyFile, and any other copy error
+                        // still stops the run.
+                        try
                         {
-                            // Only a malformed path string is logged and skipped here. A missing
-                            // linked file is logged inside copyFile, and any other copy error
-                            // still stops the run.
-                            try
-                            {
-                                copyFile(Path.Combine(p2, s), dstPath);
-                            }
-                            catch (ArgumentException)
-                            {
-                                StringBuilder sB = new StringBuilder();
-                                sB.AppendFormat("{0} appears to be a bad filename in {1}",s,"BPATWorkflow.copyLinkedFiles()");
-                                BPATMain.Logger.Log(sB.ToString());                                
-                            }
+                            copyFile(Path.Combine(workflowDir, s), dstPath);
+                        }
+                        catch (ArgumentException)
+                        {
+                            StringBuilder sB = new StringBuilder();
+                            sB.AppendFormat(BPATstr.FC_bad_chars,s,"BPATWorkflow.copyLinkedFiles()");
+                            BPATMain.Logger.Log(sB.ToString());                                
                         }
                     }
                 }
@@ -101,12 +99,12 @@ namespace BPAT
             {
                 ret = 0;
                 StringBuilder sB = new StringBuilder();
-                sB.AppendFormat("The file {0} was not found in {1}", fileName, "BPATWorkflow.copyFile()");
+                sB.AppendFormat(BPATstr.FC_not_found, fileName, "BPATWorkflow.copyFile()");
                 BPATMain.Logger.Log(sB.ToString());    
             }
             catch (Exception e)
             {
-                msg = "There was an error copying files <" + srcPName + " -> " + Path.Combine(dstPath, fileName) + ">";
+                msg = BPATFileCopyException.MSG_STR + " <" + srcPName + " -> " + Path.Combine(dstPath, fileName) + ">";
                 throw new BPATFileCopyException(msg, e);
             }
 
