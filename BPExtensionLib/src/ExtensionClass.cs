@@ -98,7 +98,7 @@ namespace BPExtensionLib
                 PostBuildEvent.Value = @"copy ""$(TargetDir)" + extensionName + @""" ""$(TargetDir)..\..\..\..\" + sub1 + sub3 + @"\extensions"" /y";
  
                 //sets property that are prefeined in recipe and can be overriden by user before execution.
-                string projectDir = @System.IO.Path.GetDirectoryName(projectToGenerateExtensionClass.FileName);
+                string projectDir = Path.GetDirectoryName(projectToGenerateExtensionClass.FileName);
                 // The path is relative to this project's folder, e.g. projectDir +
                 // "\..\..\Sol\Bp".
                 string relPath = @"..\..\" + sub1 + sub3;
