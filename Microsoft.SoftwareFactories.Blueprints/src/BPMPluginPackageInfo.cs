@@ -115,8 +115,7 @@ namespace Microsoft.SoftwareFactories.Blueprints
                 string paramStr = sr.ReadToEnd();
                 sr.Close();
 
-                BASMParamsLib theParamsLib = new BASMParamsLib(paramStr);
-                BASMParams theParams = theParamsLib.BPParams;
+                BASMParams theParams = new BASMParamsLib(paramStr).BPParams;
 
                 if (theParams.menus != null && theParams.menus.Length > 0)
                 {

@@ -29,14 +29,13 @@ namespace Microsoft.SoftwareFactories.Blueprints
         public bool Visible(BASMParams theParams, MenuListArgs mlArgs, String customArg)
         {
 	        bool retVal = false;
-	        string filterExpr = customArg;
             string[] filters;
 
             string customFilter = "";
 
             // A rule with no "|" gives a single element, and code that reads filters[3] or
             // filters[6] then throws.
-            filters = filterExpr.Split('|');
+            filters = customArg.Split('|');
             // Only the first "=" matters: "File=a=b" gives rule "File" and value "a"; anything
             // after the second "=" is dropped.
             if (filters[0].Contains("="))
@@ -68,7 +67,7 @@ namespace Microsoft.SoftwareFactories.Blueprints
             {
                 // The solution comes from the DTE rather than the selection, so it is set whenever
                 // the menu type is DTEobj_SOLUTION.
-                selectedSolution = mlArgs.Dte.Solution as EnvDTE.Solution;
+                selectedSolution = mlArgs.Dte.Solution;
                 selected = selectedSolution.FileName;
             }
 
@@ -131,11 +130,11 @@ namespace Microsoft.SoftwareFactories.Blueprints
                     break;
                 case "Folder":
                 case "BPM.ShowOnFolder":
-                    // A non-project selection counts as a folder here, so the rule returns false
-                    // for it.
-                    bool isFolder = mlArgs.Type == dteType.DTEobj_PROJECT_ITEM ? ((mlArgs.Selected as Project).ParentProjectItem as Project == null) : true;
+                    // Anything but a project item whose parent is a project is not a folder, and
+                    // the rule returns false for it.
+                    bool notFolder = mlArgs.Type == dteType.DTEobj_PROJECT_ITEM ? ((mlArgs.Selected as Project).ParentProjectItem as Project == null) : true;
 
-                    if (isFolder) return false;
+                    if (notFolder) return false;
                     // Only the selection is lowercased, so a value containing capitals never
                     // matches.
                     retVal = selected.ToLower() == customFilter;
@@ -143,9 +142,9 @@ namespace Microsoft.SoftwareFactories.Blueprints
 
                 case "FolderEndingWith":
                 case "BPM.ShowOnFolderEndingWith":
-                    bool isFolderI = mlArgs.Type == dteType.DTEobj_PROJECT_ITEM ? ((mlArgs.Selected as Project).ParentProjectItem as Project == null) : true;
+                    bool notFolderEndingWith = mlArgs.Type == dteType.DTEobj_PROJECT_ITEM ? ((mlArgs.Selected as Project).ParentProjectItem as Project == null) : true;
 
-                    if (isFolderI) return false;
+                    if (notFolderEndingWith) return false;
                     retVal = selected.ToLower().EndsWith(customFilter);
                     break;
 
