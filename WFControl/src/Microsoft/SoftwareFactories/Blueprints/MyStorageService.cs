@@ -36,13 +36,11 @@ namespace Microsoft.SoftwareFactories.Blueprints
                                                          instanceId,
                                                          _PersistenceExtension));
 
-            string tempOut = string.Empty;
-            byte[] blob = new byte[source.Length];
-            blob = source.ToArray();
+            byte[] blob = source.ToArray();
             // The caller's stream is rewound, but WriteTo writes the whole buffer whatever its
             // position.
             source.Position = 0;
-            tempOut = Convert.ToBase64String(blob);
+            string tempOut = Convert.ToBase64String(blob);
             blob = Convert.FromBase64CharArray(tempOut.ToCharArray(), 0, tempOut.Length);
             // FileMode.Create overwrites an earlier save of the same instance.
             using (FileStream temp = new FileStream(fileName, FileMode.Create))

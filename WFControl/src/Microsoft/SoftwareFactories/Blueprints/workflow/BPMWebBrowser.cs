@@ -6,8 +6,8 @@ namespace Microsoft.SoftwareFactories.Blueprints.workflow
     public class BPMWebBrowser : WebBrowser
     {
        const string CANCELED_TITLE = "Navigation Canceled";
-       const string CANNOT_DSIAPLY_TITLE = "Internet Explorer cannot display the webpage";
-        static string[] loadErrorStrings = new string[] { CANCELED_TITLE, CANNOT_DSIAPLY_TITLE };
+       const string CANNOT_DISPLAY_TITLE = "Internet Explorer cannot display the webpage";
+        static string[] loadErrorStrings = new string[] { CANCELED_TITLE, CANNOT_DISPLAY_TITLE };
 
         protected override void Dispose(bool disposing)
         {
@@ -34,9 +34,9 @@ namespace Microsoft.SoftwareFactories.Blueprints.workflow
 
         public enum NavState
         {
-            fail = (int)-1,
-           busy = (int) 0,
-            success =( int)1
+            fail = -1,
+           busy = 0,
+            success = 1
         }
 
 

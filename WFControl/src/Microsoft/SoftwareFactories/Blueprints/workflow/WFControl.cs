@@ -559,17 +559,17 @@ namespace Microsoft.SoftwareFactories.Blueprints.workflow {
 
         }
 
-        private void button1_Click(object sender, EventArgs e) {
+        private void toggleListButton_Click(object sender, EventArgs e) {
             // Toggles the activity list and flips the arrow text to match. Focus then returns to
             // the list.
             if (splitContainer1.Panel1Collapsed) {
                 splitContainer1.Panel1Collapsed = false;
-                button1.Text = "<";
+                toggleListButton.Text = "<";
 
             }
             else {
                 splitContainer1.Panel1Collapsed = true;
-                button1.Text = ">";
+                toggleListButton.Text = ">";
 
             }
             workflowList.Focus();
@@ -616,13 +616,10 @@ namespace Microsoft.SoftwareFactories.Blueprints.workflow {
 
         public void SerializeProcessWorkflow(Guid instanceId, MemoryStream source)
         {
-            string state = string.Empty;
-            byte[] temparray = new byte[source.Length];
-
-            temparray = source.ToArray();
+            byte[] temparray = source.ToArray();
             // Resets the position so the caller can read the stream again from the start.
             source.Position = 0;
-            state = Convert.ToBase64String(temparray);
+            string state = Convert.ToBase64String(temparray);
 
             temparray = Convert.FromBase64CharArray(state.ToCharArray(), 0, state.Length);
 
@@ -637,17 +634,13 @@ namespace Microsoft.SoftwareFactories.Blueprints.workflow {
         public MemoryStream UnserializeProcessWorkflow(Guid instanceId)
         {
             string state = currentState;
-            byte[] temparray = new byte[0];
+            byte[] temparray;
             MemoryStream result = null;
           
             try
             {
                 // If the state is null or not valid Base64, the exception is caught and null is
                 // returned.
-                int b64ArrayLength = Convert.FromBase64CharArray(state.ToCharArray(), 0, state.Length).Length;
-
-                // Convert current state to byte[]
-                temparray = new byte[b64ArrayLength];
                 temparray = Convert.FromBase64CharArray(state.ToCharArray(), 0, state.Length);
                 result = new MemoryStream(temparray);
             }

@@ -36,10 +36,10 @@ namespace Microsoft.SoftwareFactories.Blueprints.workflow
             this.splitContainer1 = new System.Windows.Forms.SplitContainer();
             this.groupBox2 = new System.Windows.Forms.GroupBox();
             this.groupBox1 = new System.Windows.Forms.GroupBox();
-            this.button1 = new System.Windows.Forms.Button();
+            this.toggleListButton = new System.Windows.Forms.Button();
             this.TypingChangeTimer = new System.Windows.Forms.Timer(this.components);
             this.nextStep_wb = new BPMWebBrowser();
-            this.wfWorkflow1 = new WindowsFormsApplication1.WFWorkflow();
+            this.wfWorkflow1 = new WFWorkflow();
             this.panel2.SuspendLayout();
             this.splitContainer1.Panel1.SuspendLayout();
             this.splitContainer1.Panel2.SuspendLayout();
@@ -121,7 +121,7 @@ namespace Microsoft.SoftwareFactories.Blueprints.workflow
             // 
             // groupBox1
             // 
-            this.groupBox1.Controls.Add(this.button1);
+            this.groupBox1.Controls.Add(this.toggleListButton);
             this.groupBox1.Controls.Add(this.nextStep_wb);
             this.groupBox1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.groupBox1.Location = new System.Drawing.Point(0, 0);
@@ -131,19 +131,19 @@ namespace Microsoft.SoftwareFactories.Blueprints.workflow
             this.groupBox1.TabStop = false;
             this.groupBox1.Text = "     Details";
             // 
-            // button1
+            // toggleListButton
             // 
-            this.button1.FlatAppearance.BorderSize = 0;
-            this.button1.FlatStyle = System.Windows.Forms.FlatStyle.Popup;
-            this.button1.Font = new System.Drawing.Font("Microsoft Sans Serif", 6.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.button1.Location = new System.Drawing.Point(-1, -3);
-            this.button1.Margin = new System.Windows.Forms.Padding(0);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(19, 17);
-            this.button1.TabIndex = 1;
-            this.button1.Text = "<";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.toggleListButton.FlatAppearance.BorderSize = 0;
+            this.toggleListButton.FlatStyle = System.Windows.Forms.FlatStyle.Popup;
+            this.toggleListButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 6.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.toggleListButton.Location = new System.Drawing.Point(-1, -3);
+            this.toggleListButton.Margin = new System.Windows.Forms.Padding(0);
+            this.toggleListButton.Name = "toggleListButton";
+            this.toggleListButton.Size = new System.Drawing.Size(19, 17);
+            this.toggleListButton.TabIndex = 1;
+            this.toggleListButton.Text = "<";
+            this.toggleListButton.UseVisualStyleBackColor = true;
+            this.toggleListButton.Click += new System.EventHandler(this.toggleListButton_Click);
             // 
             // TypingChangeTimer
             // 
@@ -203,8 +203,8 @@ namespace Microsoft.SoftwareFactories.Blueprints.workflow
         private System.Windows.Forms.GroupBox groupBox2;
         private System.Windows.Forms.GroupBox groupBox1;
         private BPMWebBrowser nextStep_wb;
-        private System.Windows.Forms.Button button1;
-        private WindowsFormsApplication1.WFWorkflow wfWorkflow1;
+        private System.Windows.Forms.Button toggleListButton;
+        private WFWorkflow wfWorkflow1;
 
     }
 }

@@ -5,7 +5,7 @@ using System.IO;
 using System.Xml;
 using static Microsoft.SoftwareFactories.Blueprints.workflow._WFControl;
 
-namespace WindowsFormsApplication1
+namespace Microsoft.SoftwareFactories.Blueprints.workflow
 {
     public partial class WFWorkflow : UserControl
     {

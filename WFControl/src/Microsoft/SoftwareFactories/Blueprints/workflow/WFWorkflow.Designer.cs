@@ -1,4 +1,4 @@
-namespace WindowsFormsApplication1
+namespace Microsoft.SoftwareFactories.Blueprints.workflow
 {
     partial class WFWorkflow
     {
