@@ -250,9 +250,9 @@ namespace Microsoft.SoftwareFactories.Blueprints
         private void OnProcessWorkflowEnumeration(ActivityExecutionContext executionContext)
         {
             // The host receives a detached copy, so changes it makes cannot reach the live graph.
-            BlueprintProcessActivityNode _legacyRootNode = _RootNode.CopyGraph();
+            BlueprintProcessActivityNode rootNodeCopy = _RootNode.CopyGraph();
             IBlueprintProcessWorkflowPresentationService presentationService = executionContext.GetService<IBlueprintProcessWorkflowPresentationService>();
-            presentationService.OnProcessWorkflowEnumeration(_legacyRootNode);            
+            presentationService.OnProcessWorkflowEnumeration(rootNodeCopy);            
         }
 
         /// <summary>
