@@ -169,7 +169,7 @@ namespace BASM
                 LogLine("");
                 LogLine("-----------------------------------------------------");
                 LogLine("");
-                string s = evvadex.Run();
+                string packageDir = evvadex.Run();
 
                 // Create the HR
                 if (this.buildWeb)
@@ -186,7 +186,7 @@ namespace BASM
                     if(this.context != null)
                     {
                         this.LogLine("Starting Auto Installation...");
-                        this.context.ContextServices.UpdateFromDirectory(s, new UpdateProgressMessage(localLogger));
+                        this.context.ContextServices.UpdateFromDirectory(packageDir, new UpdateProgressMessage(localLogger));
                         this.LogLine("Auto Installation Complete");
                     }
                 }

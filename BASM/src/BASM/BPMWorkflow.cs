@@ -1,5 +1,4 @@
-// Moved from BASMFactoryPlugin's CommandClass.cs: BASMForm reads workflows with it, and BASMFactoryPlugin
-// references BASM, so the type lives here.
+// The types of project.workflow.xml, read by BASMForm and BPEdit.
 [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
 [System.SerializableAttribute()]
 [System.Diagnostics.DebuggerStepThroughAttribute()]
