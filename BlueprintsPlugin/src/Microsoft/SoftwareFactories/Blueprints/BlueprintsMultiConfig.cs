@@ -106,7 +106,7 @@ namespace Microsoft.SoftwareFactories.Blueprints
 					_target = context.Target;
 					List<MultiSelectUX.ListItem> list = buildList(command,context.Target);
 					MultiSelectUX multiUx = new MultiSelectUX(list);
-					System.Windows.Forms.DialogResult result = multiUx.ShowDialog();
+					DialogResult result = multiUx.ShowDialog();
 
 					if (result == DialogResult.OK)
 					{
@@ -168,25 +168,25 @@ namespace Microsoft.SoftwareFactories.Blueprints
 		private void writeTag( List<MultiSelectUX.ListItem> list)
 		{
 			BPMMulti multi = new BPMMulti();
-			ArrayList i = new ArrayList();
+			ArrayList entries = new ArrayList();
 
 			foreach (MultiSelectUX.ListItem li in list)
 			{
 				if (li.isChecked)  //we don't want it if it's not checked
 				{
-					BPMMultiItem foo = new BPMMultiItem();
-					foo.config = li.GUID;
-					foo.undo = li.UndoGuid;
-					i.Add(foo);
+					BPMMultiItem entry = new BPMMultiItem();
+					entry.config = li.GUID;
+					entry.undo = li.UndoGuid;
+					entries.Add(entry);
 				}
 			}
 
 			//move to array
-			multi.item = new BPMMultiItem[i.Count];
+			multi.item = new BPMMultiItem[entries.Count];
 			// Copies the entries into the typed array, since the serializer writes BPMMulti.item.
-			for (int n = 0; n < i.Count; n++)
+			for (int n = 0; n < entries.Count; n++)
 			{
-				multi.item[n] = (BPMMultiItem)i[n];
+				multi.item[n] = (BPMMultiItem)entries[n];
 			}
 
 			//serialize
