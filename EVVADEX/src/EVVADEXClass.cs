@@ -136,7 +136,7 @@ namespace EVVADEX
               
                 // This needs processCommands to have set WorkflowGuid and FeedbackGuid, which are
                 // turned into menus here.
-                processUserMenusAndResourcesAndCustomActionsAndRelatedBlueprintsAndCopySource(config);
+                processUserMenusAndResourcesAndCustomActionsAndRelatedBlueprints(config);
 
                 //
                 // Create Manifest file
@@ -192,8 +192,7 @@ namespace EVVADEX
                 FileWriteSuccessfullLogMessage(Path.GetFileName(manager.ManifestDestPathname), config);
 
                 commands.ProcessFile(manager.CommandsDestPathname);
-                string commandFileDisplayName = Path.GetFileName(manager.CommandsDestPathname);
-                FileWriteSuccessfullLogMessage(commandFileDisplayName, config);
+                FileWriteSuccessfullLogMessage(Path.GetFileName(manager.CommandsDestPathname), config);
                 // Save off si we can use in determining state
                 File.Copy(manager.CommandsDestPathname, config.CommandArchivePathname, true);
 
@@ -237,13 +236,9 @@ namespace EVVADEX
                 //
                 Guid guid = new Guid(param.Owner);
 
-               
-                string s = manager.ManifestDestPathname;
-              
-
                 // The manifest is signed before the package folder is zipped, so the signed
                 // manifest is what goes into both archives.
-                if (EVVADEXSecurity.Sign(s, guid, config))
+                if (EVVADEXSecurity.Sign(manager.ManifestDestPathname, guid, config))
                 {
                     string zipTargetName = Path.Combine(config.UserDestDir, config.UserPackageZipName);
                     string zipTargetName2 = Path.Combine(config.UserSrcDir, config.UserPackageZipName);
@@ -323,12 +318,10 @@ namespace EVVADEX
                 ProcessingLogMessage("project directory", config);
                 string[] files = Directory.GetFiles(config.UserTemplateDir);
                 string name;
-                string file;
                 foreach (string f in files)
                 {
                     name = Path.GetFileName(f);
 
-                    file = f;
                     // The project file itself is not added as content. Every other top-level
                     // template file is added.
                     if (name == mgr.ResolvedProjFilename)
@@ -353,7 +346,7 @@ namespace EVVADEX
             }
         }
 
-        private void processUserMenusAndResourcesAndCustomActionsAndRelatedBlueprintsAndCopySource(EVVADEXConfigClass config)
+        private void processUserMenusAndResourcesAndCustomActionsAndRelatedBlueprints(EVVADEXConfigClass config)
         {
             //
             //  Hard coded menu driven dynamic lists.

@@ -225,7 +225,7 @@ namespace EVVADEX.config
                 string ourTemplatePathname = (cxml.template == null) ? string.Empty : cxml.template.filename;
                 // Any non-empty template filename counts as prebuilt. The .zip test below only
                 // changes the log message.
-                _preBuiltTemplate = (!string.IsNullOrEmpty(ourTemplatePathname)) ? true : false;
+                _preBuiltTemplate = !string.IsNullOrEmpty(ourTemplatePathname);
 
                 if (_preBuiltTemplate)
                 {
