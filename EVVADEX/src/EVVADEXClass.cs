@@ -50,7 +50,7 @@ namespace EVVADEX
         public EVVADEXClass(string startupPath, string srcDir, string destDir, EVVADEXLogger ourLogger)
         {
             // The trailing backslash keeps later plain concatenations against this folder valid.
-            EVVADEX_template_dir = Path.Combine(startupPath, @"template\");
+            EVVADEX_template_dir = Path.Combine(startupPath, EVVADEXDefaults.EVVADEXTemplateDir);
             startupDir        = startupPath;
             user_src_dir      = srcDir;
             user_dest_dir     = destDir;
@@ -607,15 +607,15 @@ namespace EVVADEX
                 string name = Path.GetFileName(s);
                 // The fixed names are renamed to the resolved package names. Other files keep
                 // their names and are copied without overwrite.
-                if (name == "project.workflow.txt")
+                if (name == EVVADEXDefaults.WorkflowFileName)
                 {
                     File.Copy(s, Path.Combine(user_package_dir, mgr.ResolvedWorkflowFilename), true);
                 }
-                else if (name == "project.workflow.mht")
+                else if (name == EVVADEXDefaults.WorkflowOverviewFileName)
                 {
                     File.Copy(s, Path.Combine(user_package_dir, mgr.ResolvedWorkflowOverviewFilename), true);
                 }
-                else if (name == "project.viewpoints.txt")
+                else if (name == EVVADEXDefaults.ViewpointsFileName)
                 {
                     File.Copy(s, Path.Combine(user_package_dir, mgr.ResolvedViewpointsFilename), true);
                 }
@@ -689,11 +689,11 @@ namespace EVVADEX
             foreach (string s in files)
             {
                 string name = Path.GetFileName(s);
-                if (name == "project.workflow.txt")
+                if (name == EVVADEXDefaults.WorkflowFileName)
                 {
                     File.Copy(s, Path.Combine(user_package_dir, mgr.ResolvedWorkflowFilename), true);
                 }
-                else if (name == "project.workflow.mht")
+                else if (name == EVVADEXDefaults.WorkflowOverviewFileName)
                 {
                     File.Copy(s, Path.Combine(user_package_dir, mgr.ResolvedWorkflowOverviewFilename), true);
                 }
@@ -746,7 +746,7 @@ namespace EVVADEX
                     }
                     // The source zip is listed in the manifest as content in both the reused and
                     // the built case.
-                    manifest.AddByType(sourceName, "1.0", sourceName, "Source for this blueprint", EVVADEXContentMgr.manifestType.content);
+                    manifest.AddByType(sourceName, EVVADEXDefaults.ContentVersion, sourceName, "Source for this blueprint", EVVADEXContentMgr.manifestType.content);
                     // The package ID is inserted because the Project menu command won't have the package ID to filter on
                     param.SetSourceZipName(sourceName);
                     param.SetInsertProjectGuid(config.InsertProjectGUID);
@@ -866,7 +866,7 @@ namespace EVVADEX
             {
                 // A relative path, so _ProjectContext.xml is read from the process's current
                 // directory.
-                Xceed.FileSystem.DiskFile target = new Xceed.FileSystem.DiskFile("_ProjectContext.xml");
+                Xceed.FileSystem.DiskFile target = new Xceed.FileSystem.DiskFile(EVVADEXDefaults.ProjectContextFileName);
                 target.CopyTo(projectZip, true);
                 ProcessingLogMessage("Automatically added _ProjectContext.xml during auto template build", config);
             }
@@ -880,7 +880,7 @@ namespace EVVADEX
         {
             // Plain concatenation, so user_package_dir must end with a path separator for this to
             // name a file inside it.
-            string commandsPath = user_package_dir + "project.commands.txt";
+            string commandsPath = user_package_dir + EVVADEXDefaults.PluginManifestFileName;
             string inputText = LoadFileAsString(commandsPath);
 
             string[] records;
@@ -942,44 +942,44 @@ namespace EVVADEX
                 // fresh GUIDs replace any set earlier by processCommands.
                 switch (key.ToUpper())
                 {
-                    case "INFO":
+                    case EVVADEXDefaults.InfoCommand:
                         guid = System.Guid.NewGuid();
                         // The stored value is field1;field2;field3. AddCommand receives field1,
                         // then field3, then field2, in that order, in every branch.
                         commands.AddCommand(config.InputConfig.project.name, guid.ToString(), vals[0], vals[2], vals[1], key.ToUpper(), "");
                         param.InfoGuid = guid.ToString();
                         break;
-                    case "FEEDBACK":
+                    case EVVADEXDefaults.FeedbackCommand:
                         guid = System.Guid.NewGuid();
                         commands.AddCommand(config.InputConfig.project.name, guid.ToString(), vals[0], vals[2], vals[1], key.ToUpper(), "");
                         param.FeedbackGuid = guid.ToString();
                         break;
-                    case "INIT":
+                    case EVVADEXDefaults.InitCommand:
                         guid = System.Guid.NewGuid();
                         commands.AddCommand(config.InputConfig.project.name, guid.ToString(), vals[0], vals[2], vals[1], key.ToUpper(), "");
                         param.InitGuid = guid.ToString();
                         break;
-                    case "CONFIG":
+                    case EVVADEXDefaults.ConfigCommand:
                         guid = System.Guid.NewGuid();
                         commands.AddCommand(config.InputConfig.project.name, guid.ToString(), vals[0], vals[2], vals[1], key.ToUpper(), "");
                         param.ConfigGuid = guid.ToString();
                         break;
-                    case "ABOUT":
+                    case EVVADEXDefaults.AboutCommand:
                         guid = System.Guid.NewGuid();
                         commands.AddCommand(config.InputConfig.project.name, guid.ToString(), vals[0], vals[2], vals[1], key.ToUpper(), "");
                         param.AboutGuid = guid.ToString();
                         break;
-                    case "WORKFLOW":
+                    case EVVADEXDefaults.NextCommand:
                         guid = System.Guid.NewGuid();
                         commands.AddCommand(config.InputConfig.project.name, guid.ToString(), vals[0], vals[2], vals[1], key.ToUpper(), "");
                         param.WorkflowGuid = guid.ToString();
                         break;
-                    case "MANAGE":
+                    case EVVADEXDefaults.ManageCommand:
                         guid = System.Guid.NewGuid();
                         commands.AddCommand(config.InputConfig.project.name, guid.ToString(), vals[0], vals[2], vals[1], key.ToUpper(), "");
                         param.ManageGuid = guid.ToString();
                         break;
-                    case "UPDATE":
+                    case EVVADEXDefaults.UpdateCommand:
                         guid = System.Guid.NewGuid();
                         commands.AddCommand(config.InputConfig.project.name, guid.ToString(), vals[0], vals[2], vals[1], key.ToUpper(), "");
                         param.UpdateGuid = guid.ToString();

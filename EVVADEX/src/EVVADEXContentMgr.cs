@@ -14,17 +14,17 @@ namespace EVVADEX
     internal class EVVADEXContentMgr
     {
         
-        private static string defaultManifestFileName = "Manifest.xml";
-        private static string defaultCommandsFileName = "Commands.xml";
-        private static string defaultEntityFileName = "Entity.xml";
-        private static string defaultFeedsFileName = "Feeds.xml";
-        private static string defaultWorkflowFileName = "project.workflow.txt";
-        private static string defaultWorkflowOverviewFileName = "project.workflow.mht";
-        private static string defaultProjectFileName = "EVVADEX_template.csproj";
-        private static string defaultProjectContextFileName = "_ProjectContext.xml";
-        private static string defaultViewpointsFileName = "project.viewpoints.txt";
-        private static string defaultResourcesFileName = "Resources.xml";
-        private static string defaultCustomActionsFileName = "CustomActions.xml";
+        private static string defaultManifestFileName = EVVADEXDefaults.ManifestFileName;
+        private static string defaultCommandsFileName = EVVADEXDefaults.CommandsFileName;
+        private static string defaultEntityFileName = EVVADEXDefaults.EntityFileName;
+        private static string defaultFeedsFileName = EVVADEXDefaults.FeedsFileName;
+        private static string defaultWorkflowFileName = EVVADEXDefaults.WorkflowFileName;
+        private static string defaultWorkflowOverviewFileName = EVVADEXDefaults.WorkflowOverviewFileName;
+        private static string defaultProjectFileName = EVVADEXDefaults.ProjectFileName;
+        private static string defaultProjectContextFileName = EVVADEXDefaults.ProjectContextFileName;
+        private static string defaultViewpointsFileName = EVVADEXDefaults.ViewpointsFileName;
+        private static string defaultResourcesFileName = EVVADEXDefaults.ResourcesFileName;
+        private static string defaultCustomActionsFileName = EVVADEXDefaults.CustomActionsFileName;
 
         /// <summary>
         /// Both dictionaries are keyed by the bare template file name and are filled together, so a
@@ -165,18 +165,18 @@ namespace EVVADEX
             switch (type)
             {
                 case manifestType.command:
-                    description = "BASM 4.0 generated commands file";
+                    description = EVVADEXDefaults.CommandsFileDescription;
                     break;
 
                 case manifestType.resource:
-                    description = "BASM 4.0 generated resources file";
+                    description = EVVADEXDefaults.ResourcesFileDescription;
                     break;
 
                 case manifestType.content:
                     break;
 
                 case manifestType.feed:
-                    description = "BASM 4.0 generated feeds file";
+                    description = EVVADEXDefaults.FeedsFileDescription;
                     break;
 
                 case manifestType.exclude:

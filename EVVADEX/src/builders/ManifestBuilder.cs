@@ -17,7 +17,7 @@ namespace EVVADEX.builders
         /// or an angle bracket is written unescaped into the manifest.
         /// </summary>
         private static string template = "<file name=\"$$FILENAME$$\" version=\"$$VERSION$$\" friendlyName=\"$$FNAME$$\" description=\"$$DESC$$\" type=\"$$TYPE$$\"   />";
-        private static string version_default = "1.0";
+        private static string version_default = EVVADEXDefaults.ContentVersion;
         /// <summary>
         /// Placeholder comment that the base builder replaces with ordinary content entries; the
         /// other sections use their own markers in ProcessFile.

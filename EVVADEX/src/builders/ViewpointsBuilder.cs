@@ -13,6 +13,6 @@ namespace EVVADEX.builders
             : base(token_default)
         { }
         private string newName = string.Empty;
-        private static string token_default = "project.viewpoints.txt";
+        private static string token_default = EVVADEXDefaults.ViewpointsFileName;
     }
 }

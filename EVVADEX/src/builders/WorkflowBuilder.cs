@@ -2,7 +2,7 @@ namespace EVVADEX.builders
 {
     internal class WorkflowBuilder : EVVADEXBuilder
     {
-        private static string token_default = "project.workflow.mht";
+        private static string token_default = EVVADEXDefaults.WorkflowOverviewFileName;
         private string newName = string.Empty;
 
         internal WorkflowBuilder()

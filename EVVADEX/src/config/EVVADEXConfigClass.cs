@@ -113,8 +113,8 @@ namespace EVVADEX.config
         //
         // MEMBER: Control if package has already been built once - ie is an update
         private bool _is_update = false;
-        private string _pluginHost = "Microsoft.SoftwareFactories.BASMExtension.dll";
-        private string _pluginClass = "Microsoft.SoftwareFactories.Blueprints.BASMExtension";
+        private string _pluginHost = EVVADEXDefaults.EVVADEXPlugin;
+        private string _pluginClass = EVVADEXDefaults.GCATpluginClass;
         private Configuration cxml = null;
         /// <summary>
         /// Stays empty until buildCommandList runs, or when no startup command is found on update.
@@ -171,19 +171,19 @@ namespace EVVADEX.config
                     feedbacksubject = cxml.feedbacksubject.value;
 
                 // insert Projectname into command preamble
-                commandPreamble = "{$$PROJNAME_Params.xml}";
+                commandPreamble = EVVADEXDefaults.CommandPreamble;
                 // For a project named "Acme" the preamble becomes "{Acme_Params.xml}". It is
                 // prefixed to every canned command and later stripped again by parseCommand.
-                commandPreamble = commandPreamble.Replace("$$PROJNAME", projectName);
+                commandPreamble = commandPreamble.Replace(EVVADEXDefaults.ProjectNameReplacementToken, projectName);
 
                 // Also set the user param file name 
-                _userParamfileName = "$$PROJNAME_Params.xml";
+                _userParamfileName = EVVADEXDefaults.EVVADEXParamFilename;
                 // For "Acme" this gives "Acme_Params.xml". It is a bare file name and is added to
                 // the manifest as package content.
-                _userParamfileName = _userParamfileName.Replace("$$PROJNAME", projectName);
+                _userParamfileName = _userParamfileName.Replace(EVVADEXDefaults.ProjectNameReplacementToken, projectName);
 
                 // Also set the custom actions manifest name
-                _userCustomActionsFileName = "CustomActions.xml";
+                _userCustomActionsFileName = EVVADEXDefaults.EVVADEXCustomActionFilename;
 
                 // now make all the working directories required. this includes
                 // a destination dir for the RSS search project (derived from ProjectName in config doc)
@@ -198,11 +198,11 @@ namespace EVVADEX.config
                 // LOG stuff
                 // just put the logPathname into our destDir - could put it where ever user
                 // wants to and pass that in.
-                _log_pathname = Path.Combine(_user_destDir, "$$PROJNAME_BASM.log");
+                _log_pathname = Path.Combine(_user_destDir, EVVADEXDefaults.LogFilename);
                 // For "Acme" the log is "<destDir>\Acme_BASM.log". It sits beside the template and
                 // package folders, not inside them, so the clears in configureOutputDir do not
                 // remove it.
-                _log_pathname = _log_pathname.Replace("$$PROJNAME", projectName);
+                _log_pathname = _log_pathname.Replace(EVVADEXDefaults.ProjectNameReplacementToken, projectName);
                 // open the log file now
                 openCreateLogFile(_log_pathname);
                 //UPDATE - put message if Update mode
@@ -212,11 +212,11 @@ namespace EVVADEX.config
                 // new package.
                 if (_is_update)
                 {
-                    theLine = "Previous BASM package detected - Running in Update mode";
+                    theLine = EVVADEXDefaults.UpdateModeMessage;
                 }
                 else
                 {
-                    theLine = "Creating new BASM package";
+                    theLine = EVVADEXDefaults.CreateModeMessage;
                 }
                 Log(theLine);
 
@@ -289,9 +289,9 @@ namespace EVVADEX.config
             StringBuilder target = null;
 
             // this probably should be a config setting
-            _userProjectDir = System.IO.Path.Combine(_user_srcDir, "Project");
+            _userProjectDir = System.IO.Path.Combine(_user_srcDir, EVVADEXDefaults.UserProjectDefaultDir);
             _userContentDir = System.IO.Path.Combine(_user_srcDir, "content");
-            _userPluginDir = System.IO.Path.Combine(_user_srcDir, "Extensions");
+            _userPluginDir = System.IO.Path.Combine(_user_srcDir, EVVADEXDefaults.UserPluginDefaultDir);
 
             // Project and Extensions are created when missing, but content is not. Callers must
             // not assume it exists.
@@ -303,27 +303,27 @@ namespace EVVADEX.config
             // setup _userPackageDir we make any and all required searproject dirs below this
             if (_user_destDir == string.Empty)
             {
-                target = new StringBuilder(@"$$PROJNAME_package\");
-                _user_destDir = target.Replace(@"$$PROJNAME", projectName).ToString();
+                target = new StringBuilder(EVVADEXDefaults.DestDir);
+                _user_destDir = target.Replace(EVVADEXDefaults.DirNameReplacementToken, projectName).ToString();
             }
             // If _user_destDir is already rooted, Path.Combine returns it unchanged. A relative or
             // defaulted destination ends up under the source directory, for example
             // "C:\src\Acme_package\".
             _user_destDir = Path.Combine(_user_srcDir, _user_destDir);
 
-            target = new StringBuilder(@"$$PROJNAME-RSS\");
-            target.Replace(@"$$PROJNAME", projectName);
+            target = new StringBuilder(EVVADEXDefaults.UserPackageZipDir);
+            target.Replace(EVVADEXDefaults.DirNameReplacementToken, projectName);
 
             _userPackageDir = Path.Combine(_user_destDir, target.ToString());
 
             // setup _userTemplateDir
-            target = new StringBuilder(@"$$PROJNAME_template\");
-            target.Replace(@"$$PROJNAME", projectName);
+            target = new StringBuilder(EVVADEXDefaults.UserTemplateZipDir);
+            target.Replace(EVVADEXDefaults.DirNameReplacementToken, projectName);
             _userTemplateDir = Path.Combine(_user_destDir, target.ToString());
 
             // this is temp file can be targeted to system environment dir or whatever the
             // GP want to do here.
-            _package_error_pathname = Path.Combine(_userPackageDir, "BASM_Error.log");
+            _package_error_pathname = Path.Combine(_userPackageDir, EVVADEXDefaults.PackageErrorFilename);
 
             // calculate the user name of the target template archive - 3 steps
             _userTemplateZipName = Path.GetDirectoryName(_userTemplateDir);
@@ -385,7 +385,7 @@ namespace EVVADEX.config
         private bool cleanTargetDirectory(string targetPath, string sourcePath)
         {
             //initial settings and assumptions
-            _commandArchivePathname = Path.Combine(Path.Combine(sourcePath, "Properties"), "Commands.xml");
+            _commandArchivePathname = Path.Combine(Path.Combine(sourcePath, "Properties"), EVVADEXDefaults.CommandsFileName);
             bool isPackageArchive = File.Exists(_commandArchivePathname);
             // Reset on every call, so a stale value never carries over. Update mode is entered
             // only when Properties\Commands.xml exists and its configured attribute is exactly
@@ -448,7 +448,7 @@ namespace EVVADEX.config
             // knows not to use this directory
             FileStream fsErrorFlag = File.Create(pathname);
             StreamWriter swErrorFlag = new StreamWriter(fsErrorFlag);
-            swErrorFlag.Write(@"The contents of this directory were not properly processed and should not be used");
+            swErrorFlag.Write(EVVADEXDefaults.PackageErrorFileMessage);
             swErrorFlag.Close();
 
         }//=============================================================================
@@ -477,8 +477,8 @@ namespace EVVADEX.config
             StringBuilder constructLine = new StringBuilder(template);
 
             //replace the datetime tokens
-            constructLine.Replace("$$DATETIME", DateTime.Now.ToString("G"));
-            constructLine.Replace("$$PROJNAME", projectName);
+            constructLine.Replace(EVVADEXDefaults.DateTimeReplacementToken, DateTime.Now.ToString("G"));
+            constructLine.Replace(EVVADEXDefaults.ProjectNameReplacementToken, projectName);
 
             return constructLine.ToString();
         }//=============================================================================
@@ -491,7 +491,7 @@ namespace EVVADEX.config
         {
             // Expands $$PROJNAME only. The prolog reads " BASM RSS build for project Acme  BEGIN
             // ".
-            return getCannedLogString(" BASM RSS build for project $$PROJNAME" + " " + " BEGIN ");
+            return getCannedLogString(EVVADEXDefaults.LogFilePrologMessage);
         }//=============================================================================
         //=============================================================================
         //METHOD: Return the standardized log epilog
@@ -500,7 +500,7 @@ namespace EVVADEX.config
         //=============================================================================
         private string getLogEpilog()
         {
-            return getCannedLogString(" BASM RSS build complete");
+            return getCannedLogString(EVVADEXDefaults.LogFileEpilogMessage);
         }
         //=====================================================================
         //METHOD:
@@ -618,7 +618,7 @@ namespace EVVADEX.config
                 string description = "ContentDirectory";
                 {
                     //content can have content, resource and customaction
-                    evvadexManifest = new EVVADEXConfigManifest(subdirName, "1.0", subdirName, description, EVVADEXContentMgr.manifestType.contentdir);
+                    evvadexManifest = new EVVADEXConfigManifest(subdirName, EVVADEXDefaults.ContentVersion, subdirName, description, EVVADEXContentMgr.manifestType.contentdir);
                     manifestList.Add(evvadexManifest);
                 }
             }
@@ -654,7 +654,7 @@ namespace EVVADEX.config
                 using (StreamWriter TextOut = new StreamWriter(Path.Combine(_userPackageDir, _userCustomActionsFileName)))
                     sxml.Serialize(TextOut, CustomActionsObj);
 
-                evvadexManifest = new EVVADEXConfigManifest(_userCustomActionsFileName, "1.0", _userCustomActionsFileName, string.Empty, EVVADEXContentMgr.manifestType.content);
+                evvadexManifest = new EVVADEXConfigManifest(_userCustomActionsFileName, EVVADEXDefaults.ContentVersion, _userCustomActionsFileName, string.Empty, EVVADEXContentMgr.manifestType.content);
             }
                 //content can have content, resource and customaction
                     string[] fileNames = Directory.GetFiles(packageDir);
@@ -666,7 +666,7 @@ namespace EVVADEX.config
                         EVVADEXContentMgr.manifestType mtype = mgr.GetManifestType(curFile, configXML.project.name);
                         string description = mgr.GetDefaultDescriptionByType(mtype);
                         {
-                            evvadexManifest = new EVVADEXConfigManifest(curFile, "1.0", curFile, string.Empty, mtype);
+                            evvadexManifest = new EVVADEXConfigManifest(curFile, EVVADEXDefaults.ContentVersion, curFile, string.Empty, mtype);
                             manifestList.Add(evvadexManifest);
                         }
                     }
@@ -677,28 +677,28 @@ namespace EVVADEX.config
             if (!_preBuiltTemplate)
             {
                 evvadexManifest = new EVVADEXConfigManifest(
-                    _userTemplateZipName, "1.0", _userTemplateZipName, "BASM 4.0 generated user project template", EVVADEXContentMgr.manifestType.content);
+                    _userTemplateZipName, EVVADEXDefaults.ContentVersion, _userTemplateZipName, EVVADEXDefaults.ZipTemplateDescription, EVVADEXContentMgr.manifestType.content);
                 manifestList.Add(evvadexManifest);
             }
 
             // now for the Param.xml file we produce for Generic Extensions
-            evvadexManifest = new EVVADEXConfigManifest(ParamfileName, "1.0", ParamfileName, "BASM 4.0 generated Generic extensions param file", EVVADEXContentMgr.manifestType.content);
+            evvadexManifest = new EVVADEXConfigManifest(ParamfileName, EVVADEXDefaults.ContentVersion, ParamfileName, EVVADEXDefaults.ParamFileDescription, EVVADEXContentMgr.manifestType.content);
             manifestList.Add(evvadexManifest);
 
             // now for CustomActions.xml
             if (configXML.customactions != null)
             {
                 // Listed with an empty path, unlike the content entries.
-                evvadexManifest = new EVVADEXConfigManifest("CustomActions.xml", "1.0", "",
-                    "BASM 4.0 generated custom actions file", EVVADEXContentMgr.manifestType.customaction);
+                evvadexManifest = new EVVADEXConfigManifest(EVVADEXDefaults.CustomActionsFileName, EVVADEXDefaults.ContentVersion, "",
+                    EVVADEXDefaults.CustomActionFileDescription, EVVADEXContentMgr.manifestType.customaction);
                 manifestList.Add(evvadexManifest);
             }
 
             // now for Resources.xml
             if (configXML.resources != null)
             {
-                evvadexManifest = new EVVADEXConfigManifest("Resources.xml", "1.0", "",
-                    "BASM 4.0 generated resources file", EVVADEXContentMgr.manifestType.resource);
+                evvadexManifest = new EVVADEXConfigManifest(EVVADEXDefaults.ResourcesFileName, EVVADEXDefaults.ContentVersion, "",
+                    EVVADEXDefaults.ResourcesFileDescription, EVVADEXContentMgr.manifestType.resource);
                 manifestList.Add(evvadexManifest);
             }
 
@@ -737,9 +737,9 @@ namespace EVVADEX.config
                                     cmd.guid = Guid.NewGuid().ToString();
                                 // When several archived commands have the same type, the last one
                                 // read wins for _startupGUID and _insertProjectGuid.
-                                if (cmd.type == "BPMSTARTUP")
+                                if (cmd.type == EVVADEXDefaults.StartupCommand)
                                     _startupGUID = cmd.guid;
-                                if (cmd.type == "INSERT_PROJECT")
+                                if (cmd.type == EVVADEXDefaults.InsertProjectCommand)
                                     _insertProjectGuid = cmd.guid;
                                 command = new EVVADEXConfigCommand(
                                     cmd.guid, cmd.cmd, cmd.host, cmd.@class, cmd.type, cmd.description, EVVADEXConfigCommand.mapGPType(parseCommand(cmd.cmd)));
@@ -773,13 +773,13 @@ namespace EVVADEX.config
                 _startupGUID = System.Guid.NewGuid().ToString(); //specific to the startup command
                 // BPMSTARTUP and INFO share _startupGUID on purpose. StartupGUID then identifies
                 // both of them.
-                command = new EVVADEXConfigCommand(_startupGUID, commandPreamble + "BPMSTARTUP",
-                    _pluginHost, _pluginClass, "BPMSTARTUP",
+                command = new EVVADEXConfigCommand(_startupGUID, commandPreamble + EVVADEXDefaults.InsertProjectCommand2,
+                    _pluginHost, _pluginClass, EVVADEXDefaults.InsertProjectCommand2,
                     description, EVVADEXConfigCommand.GPType.insertproject);
                 CommandList.Add(command);
 
-                command = new EVVADEXConfigCommand(_startupGUID, commandPreamble + "INFO",
-                    _pluginHost, _pluginClass, "INFO",
+                command = new EVVADEXConfigCommand(_startupGUID, commandPreamble + EVVADEXDefaults.InfoCommand,
+                    _pluginHost, _pluginClass, EVVADEXDefaults.InfoCommand,
                     description, EVVADEXConfigCommand.GPType.info);
                 CommandList.Add(command);
 
@@ -788,34 +788,34 @@ namespace EVVADEX.config
                 _insertProjectGuid = incomingGUID.ToString();
                 // The type comes from config_command.type, so config_command must be present in
                 // the config or this throws.
-                command = new EVVADEXConfigCommand(incomingGUID.ToString(), commandPreamble + "INSERT_PROJECT",
+                command = new EVVADEXConfigCommand(incomingGUID.ToString(), commandPreamble + EVVADEXDefaults.InsertProjectCommand,
                     _pluginHost, _pluginClass, configXML.config_command.type,
                     description, EVVADEXConfigCommand.GPType.insertproject);   //this is the command we are conigurable on
                 CommandList.Add(command);
 
                 ////////// FEEDBACK
                 ////Feedback portal may or may not be hooked up:
-                command = new EVVADEXConfigCommand(System.Guid.NewGuid().ToString(), commandPreamble + "FEEDBACK",
-                    _pluginHost, _pluginClass, "FEEDBACK",
+                command = new EVVADEXConfigCommand(System.Guid.NewGuid().ToString(), commandPreamble + EVVADEXDefaults.FeedbackCommand,
+                    _pluginHost, _pluginClass, EVVADEXDefaults.FeedbackCommand,
                     "", EVVADEXConfigCommand.GPType.feedback);
                 CommandList.Add(command);
 
                 ////////// UNDO
-                command = new EVVADEXConfigCommand(System.Guid.NewGuid().ToString(), commandPreamble + "UNDO",
+                command = new EVVADEXConfigCommand(System.Guid.NewGuid().ToString(), commandPreamble + EVVADEXDefaults.UndoCommand,
                     _pluginHost, _pluginClass, "",
-                    "undo command ", EVVADEXConfigCommand.GPType.undo);
+                    EVVADEXDefaults.UndoCommandDescription, EVVADEXConfigCommand.GPType.undo);
                 CommandList.Add(command);
 
                 //// WORKLFOW (was planner)
-                command = new EVVADEXConfigCommand(System.Guid.NewGuid().ToString(), commandPreamble + "WORKFLOW",
+                command = new EVVADEXConfigCommand(System.Guid.NewGuid().ToString(), commandPreamble + EVVADEXDefaults.NextCommand,
                     _pluginHost, _pluginClass, "",
-                    "workflow command", EVVADEXConfigCommand.GPType.next);
+                    EVVADEXDefaults.NextCommandDescription, EVVADEXConfigCommand.GPType.next);
                 CommandList.Add(command);
 
                 ////CONFIG VIEWPOINT
-                command = new EVVADEXConfigCommand(System.Guid.NewGuid().ToString(), commandPreamble + "CONFIG_VIEWPOINT",
+                command = new EVVADEXConfigCommand(System.Guid.NewGuid().ToString(), commandPreamble + EVVADEXDefaults.ConfigViewpointCommand,
                     _pluginHost, _pluginClass, "",
-                    "", EVVADEXConfigCommand.GPType.configviewpoint);
+                    EVVADEXDefaults.ConfigViewpointCommandDescription, EVVADEXConfigCommand.GPType.configviewpoint);
                 CommandList.Add(command);
             }
         }

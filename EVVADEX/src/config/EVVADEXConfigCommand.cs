@@ -44,19 +44,19 @@ namespace EVVADEX.config
             // The count check keeps a second call from adding duplicate keys, which would throw.
             if (map.Count == 0)
             {
-                map.Add("WORKFLOW", GPType.next);
-                map.Add("MANAGE", GPType.manage);
-                map.Add("UNDO", GPType.undo);
-                map.Add("INSERT_PROJECT", GPType.insertproject);
-                map.Add("UPDATE", GPType.update);
-                map.Add("FEEDBACK", GPType.feedback);
-                map.Add("INFO", GPType.info);
-                map.Add("CONFIG_VIEWPOINT", GPType.configviewpoint);
-                map.Add("CONFIG", GPType.config);
-                map.Add("ABOUT", GPType.about);
-                map.Add("PROJECT_GLIDEPATH_CENTRAL", GPType.projectglidepathcentral);
-                map.Add("INIT", GPType.init);
-                map.Add("BPMSTARTUP", GPType.startup);
+                map.Add(EVVADEXDefaults.NextCommand, GPType.next);
+                map.Add(EVVADEXDefaults.ManageCommand, GPType.manage);
+                map.Add(EVVADEXDefaults.UndoCommand, GPType.undo);
+                map.Add(EVVADEXDefaults.InsertProjectCommand, GPType.insertproject);
+                map.Add(EVVADEXDefaults.UpdateCommand, GPType.update);
+                map.Add(EVVADEXDefaults.FeedbackCommand, GPType.feedback);
+                map.Add(EVVADEXDefaults.InfoCommand, GPType.info);
+                map.Add(EVVADEXDefaults.ConfigViewpointCommand, GPType.configviewpoint);
+                map.Add(EVVADEXDefaults.ConfigCommand, GPType.config);
+                map.Add(EVVADEXDefaults.AboutCommand, GPType.about);
+                map.Add(EVVADEXDefaults.ProjectGlidepathCentral, GPType.projectglidepathcentral);
+                map.Add(EVVADEXDefaults.InitCommand, GPType.init);
+                map.Add(EVVADEXDefaults.StartupCommand, GPType.startup);
             }
         }
 
